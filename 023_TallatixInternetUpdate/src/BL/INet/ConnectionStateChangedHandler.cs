@@ -1,0 +1,7 @@
+namespace Tallatix.InternetUpdate.BL.INet
+{
+	/// <summary>
+	/// Delegate
+	/// </summary>
+	public delegate void ConnectionStateChangedHandler(object sender, ConnectionStateChangedEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Tallatix.InternetUpdate.BL
+{
+    /// <summary>
+    /// A delegate type for hooking up change notifications.
+    /// </summary>
+    public delegate void InstallationFinishedHandler(object sender, InstallationFinishedEventArgs e);
+}
