@@ -8,8 +8,14 @@ namespace Tallatix.Common.HighDPI {
 	[SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId="DPI")]
 	public class HighDPIHelper {
 		#region private structure
-		[DllImport("kernel32.dll")]
-		private static extern int MulDiv( int nNumber, int nNumerator, int nDenominator );
+		[DllImport("kernel32.dll", EntryPoint="MulDiv")]
+		private static extern int NativeMulDiv( int nNumber, int nNumerator, int nDenominator );
+		private static readonly bool _isMono = Type.GetType("Mono.Runtime") != null;
+		private static int MulDiv( int nNumber, int nNumerator, int nDenominator ) {
+			// Mono has no kernel32: the same rounded 64-bit product, -1 for a zero denominator.
+			if(!_isMono) return NativeMulDiv(nNumber, nNumerator, nDenominator);
+			return nDenominator == 0 ? -1 : (int)Math.Round((long)nNumber * nNumerator / (double)nDenominator, MidpointRounding.AwayFromZero);
+		}
 		[DllImport("User32.dll")]
 		private static extern IntPtr GetDC( IntPtr hWnd );
 		[DllImport("User32.dll")]
@@ -156,6 +162,14 @@ namespace Tallatix.Common.HighDPI {
 		}
 		#region private methods
 		private void _Init() {
+			if(!_fInitialized && _isMono) {
+				// Mono has no User32/Gdi32: the screen DPI from a screen Graphics.
+				using(Graphics g = Graphics.FromHwnd(IntPtr.Zero)) {
+					_dpiX = (int)Math.Round(g.DpiX);
+					_dpiY = (int)Math.Round(g.DpiY);
+				}
+				_fInitialized = true;
+			}
 			if(!_fInitialized) {
 				// A null window handle gives the DC for the whole screen; the DC must be released
 				// after reading.
