@@ -70,8 +70,8 @@ namespace Lannetra.Common.Datev.ImExport
             _streamWriter.Write(header.DatenKategorie + ";");
             // Casts the numeric category to the enum. A value with no named member is not None, so
             // it passes this check, and any failure surfaces only in GetDescription or GetColumn.
-            HeaderDatenKategorie datevFormat = (HeaderDatenKategorie) header.DatenKategorie;
-            if (datevFormat != HeaderDatenKategorie.None)
+            DatevCategory datevFormat = (DatevCategory) header.DatenKategorie;
+            if (datevFormat != DatevCategory.None)
             {
                 _streamWriter.Write(AddQuotesAndSemicolon(datevFormat.GetDescription()));
             }
@@ -178,7 +178,7 @@ namespace Lannetra.Common.Datev.ImExport
             }
 
             // writes the data for the columns header based on DatenKategorie
-            if (datevFormat != HeaderDatenKategorie.None)
+            if (datevFormat != DatevCategory.None)
             {
                 _streamWriter.WriteLine(datevFormat.GetColumn());
             }

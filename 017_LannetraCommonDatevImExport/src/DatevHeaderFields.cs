@@ -15,7 +15,7 @@ namespace Lannetra.Common.Datev.ImExport
 		/// Versionsnummer: Versionsnummer der mit dem Exportprogramm mitgelieferten Beschreibungsdatei.
 		/// Starting with 560 you need to append the content of the header with 4-digit Q3 SE value in the following form [E993]
 		/// </summary>
-		VersionsNummer = 1,
+		Versionsnummer = 1,
 
 		/// <summary>
 		/// Datenkategorie: Nach Datenkategorien geordnete Gruppen von sachlich zusammengehörenden Daten. Nur bei DATEV Software verwenden.
@@ -39,22 +39,22 @@ namespace Lannetra.Common.Datev.ImExport
 		/// <summary>
 		/// Exportiert von: Aus dem ASCII-File exportiert von: max. 25-stelliger alphanumerischer Text.
 		/// </summary>
-		ExportiertVon = 8,
+		Exportiertvon = 8,
 
 		/// <summary>
 		/// Importiert von: In das ASCII-File [Zu übernehmende Stammdaten] importiert von: max. 25-stelliger alphanumerischer Text.
 		/// </summary>
-		ImportiertVon = 9,
+		Importiertvon = 9,
 
 		/// <summary>
 		/// Berater-Nummer: Berater-Nummer im Gesamtbestand der DATEV: numerisch bis zu 7-stellig. Vorgesehener „Wert“: 0
 		/// </summary>
-		BeraterNummer = 10, //Beraternummer ("Wert": 0)
+		Beraternummer = 10, //Beraternummer ("Wert": 0)
 
 		/// <summary>
 		/// Mandanten-Nummer: Mandanten-Nummer in der Beraterkanzlei: numerisch bis zu 5-stellig.
 		/// </summary>
-		MandantenNummer = 11,
+		Mandantennummer = 11,
 
 		/// <summary>
 		/// Beginn des Wirtschaftsjahres: WJ-Beginn: [TT]TT[MM]MM[JJ]JJ[JJ]JJ, z. B. 01.01.94. Hierüber wird der Beginn des Wirtschaftsjahres eingestellt.
@@ -64,7 +64,7 @@ namespace Lannetra.Common.Datev.ImExport
 		/// <summary>
 		/// Sachkontenlänge: Sachkontenlänge der zugeordneten Kontenrahmen (mindestens 4-stellig).
 		/// </summary>
-		SachkontenLange = 13,
+		Skontolänge = 13,
 
 		/// <summary>
 		/// Datum von: Datum erstes Buchungsstapeltag: TTTMMJJ. Die Datumsbereiche Datum von und Datum bis können beim jeweiligen Export angegeben werden.
@@ -84,18 +84,18 @@ namespace Lannetra.Common.Datev.ImExport
 		/// <summary>
 		/// Bezeichnung: Bezeichnung des Datenbestandes: max. 30-stellig: alphanumerisch.
 		/// </summary>
-		Bezeichnung = 16,
+		Batchbezeichnung = 16,
 
 		/// <summary>
 		/// Diktatkürzel: Diktatkürzel (nur für Textsystem)
 		/// </summary>
-		DiktatKurzel = 17,
+		Diktatkürzel = 17,
 
 		/// <summary>
 		/// Buchungstyp: Kennzeichen über die Art des Buchungsstapels, z. B. Auslandsbuchungsstapel 
 		/// [Rechnungslegungszweck = 20 und Buchungstyp <> 0000].
 		/// </summary>
-		BuchungsTyp = 18,
+		Buchungstyp = 18,
 
 		/// <summary>
 		/// Rechnungslegungszweck: Rechnungslegungszweck, durch den der Inhalt der Anlage für eine bestimmte Rechnungslegung 

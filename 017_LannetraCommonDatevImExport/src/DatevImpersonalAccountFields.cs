@@ -14,6 +14,6 @@ namespace Lannetra.Common.Datev.ImExport
 		/// <summary>
 		/// Kontenbeschriftung: Erläuternder Text, max 30-stelliger, alphanumerischer Text
 		/// </summary>
-		KontenBeschriftung = 1,
+		Kontenbeschriftung = 1,
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 
-using Lannetra.Common.Datev.ImExport.Interop.Base;
-
 namespace Lannetra.Common.Datev.ImExport.Interop
 {
     /// <summary>

@@ -111,7 +111,7 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                     }
                     break;
                 case (int) DatevVersionFormat.DatevVersionFormat2:
-                    if (newHeader.FormatVersion == 2 && newHeader.DatenKategorie != (int) DatenCategory.Buchungsstapel)
+                    if (newHeader.FormatVersion == 2 && newHeader.DatenKategorie != (int) DatevCategory.Bookings)
                     {
                         errorID = DatevError.Error_version;
                         throw new ArgumentOutOfRangeException("_formatversion", words[(int) DatevHeaderFields.FormatVersion],
@@ -119,8 +119,8 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                     }
                     break;
                 case (int) DatevVersionFormat.DatevVersionFormat3:
-                    if (newHeader.FormatVersion == 2 && newHeader.DatenKategorie != (int) DatenCategory.Buchungsstapel &&
-                        newHeader.DatenKategorie != (int) DatenCategory.Debitoren_Kreditoren)
+                    if (newHeader.FormatVersion == 2 && newHeader.DatenKategorie != (int) DatevCategory.Bookings &&
+                        newHeader.DatenKategorie != (int) DatevCategory.PersonalAccounts)
                     {
                         errorID = DatevError.Error_version;
                         throw new ArgumentOutOfRangeException("_formatversion", words[(int) DatevHeaderFields.FormatVersion],
@@ -168,7 +168,7 @@ namespace Lannetra.Common.Datev.ImExport.Processing
             // The booking period is taken only from Buchungsstapel headers. For other categories,
             // BookingDateFrom and BookingDateTo keep what an earlier header set, or year 1 if none
             // did.
-            if (newHeader.DatenKategorie == (int) DatenCategory.Buchungsstapel)
+            if (newHeader.DatenKategorie == (int) DatevCategory.Bookings)
             {
                 newHeader.DatumVon = StringToDate(words[(int) DatevHeaderFields.DatumVon], "yyyyMMdd", "DatumVon", true);
                 // The lower bound for BelegDatum is the fiscal-year start WJBeginn. DatumVon is
