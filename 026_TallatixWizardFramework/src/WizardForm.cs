@@ -552,7 +552,7 @@ namespace Tallatix.WizardFramework
 			}
 			finally
 			{
-				if (manager != null)
+				if (manager != null && Marshal.IsComObject(manager))
 				{
 					// Runs even when RegisterDialog throws, so the COM reference is released on
 					// every path.
