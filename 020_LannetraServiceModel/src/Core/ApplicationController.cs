@@ -16,12 +16,8 @@ using Hmg.Core;
 using Hmg.Core.Diagnostics.Logging;
 
 using Lannetra.ServiceModel.Core;
-using Lannetra.ServiceModel.Diagnostics;
-using Lannetra.ServiceModel.Logging;
 using Lannetra.ServiceModel.Runtime;
 using Lannetra.ServiceModel.ServiceLoader;
-using Lannetra.ServiceModel.Services;
-using Lannetra.ServiceModel.Discovery;
 
 #endregion
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 
 namespace Lannetra.ServiceModel.Core
 {

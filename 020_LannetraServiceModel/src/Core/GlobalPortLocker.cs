@@ -63,14 +63,21 @@ namespace Lannetra.ServiceModel.Core
                 using (var mutex = new Mutex(false, "DiscoveryHelper.FindAvailablePort"))
                 {
                     mutex.WaitOne();
-                    var addr = new IPEndPoint(IPAddress.Any, port);
-                    var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                    socket.ExclusiveAddressUse = true;
-                    socket.Bind(addr);
-                    var localEp = (IPEndPoint)socket.LocalEndPoint;
-                    port = localEp.Port;
-                    PortsLocked.GetOrAdd(port, socket);
-                    isPortAlreadyInUse = true;
+                    try
+                    {
+                        var addr = new IPEndPoint(IPAddress.Any, port);
+                        var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        socket.ExclusiveAddressUse = true;
+                        socket.Bind(addr);
+                        var localEp = (IPEndPoint)socket.LocalEndPoint;
+                        port = localEp.Port;
+                        PortsLocked.GetOrAdd(port, socket);
+                        isPortAlreadyInUse = true;
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
+                    }
                 }
             }
             catch

@@ -191,7 +191,7 @@ namespace Lannetra.ServiceModel.Core
             ApplicationInfo appSettings = Applications.Where(ish => ish.AppDomainId == applicationId).Single();
 
             appSettings.Controller =
-                _appDomainManager.LoadAppDomain(applicationId, null) as IApplicationController;
+                (_appDomainManager.LoadAppDomain(applicationId, null) as Tuple<AppDomain, object>)?.Item2 as IApplicationController;
         }
 
         public void RunAllApplications()

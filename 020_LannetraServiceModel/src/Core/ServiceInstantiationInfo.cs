@@ -5,7 +5,6 @@ using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
 
 using Lannetra.ServiceModel.Runtime;
-using Lannetra.ServiceModel.Services;
 using Lannetra.ServiceModel.ServiceLoader;
 
 #endregion

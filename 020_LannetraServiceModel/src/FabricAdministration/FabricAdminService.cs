@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using Lannetra.ServiceModel.Core;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 
 namespace Lannetra.ServiceModel.FabricAdministration
 {

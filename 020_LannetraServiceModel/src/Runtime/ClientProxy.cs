@@ -282,6 +282,14 @@ namespace Lannetra.ServiceModel.Runtime
                     {
                         _keepAliveTimer.Dispose();
                     }
+                    try
+                    {
+                        Close();
+                    }
+                    catch
+                    {
+                        Abort();
+                    }
                 }
             }
 
@@ -295,7 +303,7 @@ namespace Lannetra.ServiceModel.Runtime
         /// </summary>
         public void Dispose()
         {
-            // This does not close the WCF channel; closing stays with ClientBase.
+            // Stops the keep-alive timer and closes the WCF channel.
             Dispose(true);
             // Take yourself off the Finalization queue 
             // to prevent finalization code for this object

@@ -304,6 +304,14 @@ namespace Lannetra.ServiceModel.Runtime
                     {
                         _keepAliveTimer.Dispose();
                     }
+                    try
+                    {
+                        Close();
+                    }
+                    catch
+                    {
+                        Abort();
+                    }
                 }
                 _disposed = true;
             }

@@ -141,10 +141,11 @@ namespace Lannetra.ServiceModel.Runtime
 					List<Uri> baseAddresses = GetAdminServiceHostBaseAddresses(serviceFabricIdentifier, hostFlags, port);
 					adminServiceHost = new CustomConfigServiceHost(adminService, baseAddresses.ToArray());
 
-					if (hostFlags.HasFlag(FabricAdminServiceHostMode.NetTcp))
+					if (hostFlags.HasFlag(FabricAdminServiceHostMode.NetTcp) && Type.GetType("Mono.Runtime") == null)
 					{
 						// Discovery is added only for NetTcp, so a pipe-only admin service isn't
-						// announced over UDP.
+						// announced over UDP. Mono's WCF has no discovery service side, so it is
+						// left out there.
 						adminServiceHost.AddServiceEndpoint(new UdpDiscoveryEndpoint());
 
 						var discoveryBehavior = new ServiceDiscoveryBehavior();

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Discovery;
+using System.ServiceModel.Channels;
 using System.Linq;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 using EndpointInfo = Lannetra.ServiceModel.Core.EndpointInfo;
 using FabricAdminService = Lannetra.ServiceModel.FabricAdministration.FabricAdminService;
 using System;
@@ -252,7 +253,7 @@ namespace Lannetra.ServiceModel.ServiceDiscovery
                 // A null constraint set is replaced by an empty one.
                 if (discoveryParameters == null)
                     discoveryParameters = new DiscoveryConstraints();
-                return QueryServiceEndpoints(fabricAdminService, serviceTypeName, discoveryParameters, mustMatchAll);
+                return QueryServiceEndpointsHelper.QueryServiceEndpoints(fabricAdminService.ServiceHosts(), serviceTypeName, discoveryParameters, mustMatchAll).Select(t => t.Item2).ToList();
             }
             catch (Exception ex)
             {

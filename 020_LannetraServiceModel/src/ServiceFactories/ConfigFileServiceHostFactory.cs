@@ -50,7 +50,21 @@ namespace Lannetra.ServiceModel.ServiceFactories
 			// Add default endpoints to host
 			if (host.Description.Endpoints.Count == 0)
 			{
-				host.AddDefaultEndpoints();
+				if (IsMono)
+				{
+					AddDefaultEndpointsOnMono(host);
+				}
+				else
+				{
+					AddDefaultEndpoints(host);
+				}
+			}
+
+			// Mono's WCF has no discovery service side (the UDP endpoint throws) and its MEX fails on a tcp port
+			// already in use: both are left out there.
+			if (IsMono)
+			{
+				return;
 			}
 
 			// Add the UDP discovery endpoint.
@@ -85,6 +99,38 @@ namespace Lannetra.ServiceModel.ServiceFactories
 					}
 					if (binding !=  null)
 						host.AddServiceEndpoint(typeof(IMetadataExchange), binding, "MEX");
+				}
+			}
+		}
+
+		private static bool IsMono
+		{
+			get { return Type.GetType("Mono.Runtime") != null; }
+		}
+
+		/// <summary>
+		/// Kept in a method of its own: ServiceHostBase.AddDefaultEndpoints is missing in Mono, where calling
+		/// it fails when the calling method is compiled.
+		/// </summary>
+		private static void AddDefaultEndpoints(ServiceHost host)
+		{
+			host.AddDefaultEndpoints();
+		}
+
+		/// <summary>
+		/// Mono: one endpoint per base address and service contract, with the default binding of the scheme.
+		/// </summary>
+		private static void AddDefaultEndpointsOnMono(ServiceHost host)
+		{
+			var contracts = host.Description.ServiceType.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToList();
+			foreach (var baseAddress in host.BaseAddresses)
+			{
+				Binding binding = baseAddress.Scheme == "net.tcp" ? new NetTcpBinding()
+					: baseAddress.Scheme == "net.pipe" ? new NetNamedPipeBinding()
+					: baseAddress.Scheme == "http" ? (Binding)new BasicHttpBinding() : null;
+				for (int i = 0; binding != null && i < contracts.Count; i++)
+				{
+					host.AddServiceEndpoint(contracts[i], binding, string.Empty);
 				}
 			}
 		}

@@ -11,7 +11,6 @@ using System.ServiceModel.Configuration;
 using System.Configuration;
 
 using Lannetra.ServiceModel.Core;
-using Lannetra.ServiceModel.Services;
 using Lannetra.ServiceModel.ServiceLoader;
 
 

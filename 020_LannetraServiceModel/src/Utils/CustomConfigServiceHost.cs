@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
 using System.Configuration;
 
@@ -91,9 +93,17 @@ namespace Lannetra.ServiceModel.Utils
             bool configured = false;
 			foreach (ServiceElement service in serviceModel.Services.Services)
             {
-                if (!configured && service.Name == this.Description.ConfigurationName)
+                // Mono leaves ConfigurationName empty here, so the service type's full name matches too.
+                if (!configured && (service.Name == this.Description.ConfigurationName || service.Name == this.Description.ServiceType.FullName))
 				{
-					this.LoadConfigurationSection(service);
+					if (Type.GetType("Mono.Runtime") != null)
+					{
+						ApplyServiceElement(serviceModel, service);
+					}
+					else
+					{
+						this.LoadConfigurationSection(service);
+					}
 					configured = true;
 				}
 			}
@@ -102,6 +112,29 @@ namespace Lannetra.ServiceModel.Utils
 			{
 				// Service informations don't exist an the configuration file of the service
 				throw new ArgumentException("ServiceElement doesn't exist");
+			}
+		}
+
+		/// <summary>
+		/// Mono's LoadConfigurationSection does nothing: applies the base addresses and endpoints of the element
+		/// (with their binding configuration) itself. Endpoint behaviours are left out.
+		/// </summary>
+		private void ApplyServiceElement(ServiceModelSectionGroup serviceModel, ServiceElement service)
+		{
+			foreach (BaseAddressElement baseAddress in service.Host.BaseAddresses)
+			{
+				this.AddBaseAddress(new Uri(baseAddress.BaseAddress));
+			}
+			foreach (ServiceEndpointElement endpoint in service.Endpoints)
+			{
+				var bindings = serviceModel.Bindings[endpoint.Binding];
+				var binding = (Binding)Activator.CreateInstance(bindings.BindingType);
+				var configured = bindings.ConfiguredBindings.FirstOrDefault(b => b.Name == endpoint.BindingConfiguration);
+				if (configured != null)
+				{
+					configured.ApplyConfiguration(binding);
+				}
+				this.AddServiceEndpoint(endpoint.Contract, binding, endpoint.Address);
 			}
 		}
 	}
