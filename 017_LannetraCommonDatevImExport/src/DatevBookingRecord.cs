@@ -13,7 +13,7 @@ namespace Lannetra.Common.Datev.ImExport
         #region Constructors
         
         /// <summary>
-        /// Builds an empty record. Each of the four lists gets its own enumerator, so the Get
+        /// Builds an empty record. Each of the four lists has its own position, so the Get
         /// methods can step through stored entries without extra setup.
         /// </summary>
         public DatevBookingRecord()
@@ -24,13 +24,6 @@ namespace Lannetra.Common.Datev.ImExport
             this._beleginfoInhaltList = new List<string>();
             this._zusatzinfoArtList = new List<string>();
             this._zusatzinfoInhaltList = new List<string>();
-            // The List enumerator is a struct. Storing it through IEnumerator<string> boxes it
-            // once, so its position carries over between calls to the Get methods. On an empty
-            // list, Current is null until MoveNext succeeds.
-            this._beleginfoArtIterator = this._beleginfoArtList.GetEnumerator();
-            this._beleginfoInhaltIterator = this._beleginfoInhaltList.GetEnumerator();
-            this._zusatzinfoArtIterator = this._zusatzinfoArtList.GetEnumerator();
-            this._zusatzinfoInhaltIterator = this._zusatzinfoInhaltList.GetEnumerator();
             // Field initializers run before this body, so _provider already exists here. A new
             // NumberFormatInfo starts with invariant settings, and only the group separator is
             // changed, to a dot.
@@ -90,11 +83,11 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         private string _beleginfoArt;
         private IList<string> _beleginfoArtList;
-        private IEnumerator<string> _beleginfoArtIterator;
+        private int _beleginfoArtPos;
         
         private string _beleginfoInhalt;
         private IList<string> _beleginfoInhaltList;
-        private IEnumerator<string> _beleginfoInhaltIterator;
+        private int _beleginfoInhaltPos;
         #endregion
 
         #region Different fields
@@ -109,7 +102,7 @@ namespace Lannetra.Common.Datev.ImExport
         private int _hauptFunktionsNummerBU49;
         private string _zusatzinfoArt;
         private IList<string> _zusatzinfoArtList;
-        private IEnumerator<string> _zusatzinfoArtIterator;
+        private int _zusatzinfoArtPos;
         
         /// <summary>
         /// This field starts as null. Setting ZusatzinfoInhalt turns null or empty input into an
@@ -117,7 +110,7 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         private string _zusatzinfoInhalt;
         private IList<string> _zusatzinfoInhaltList;
-        private IEnumerator<string> _zusatzinfoInhaltIterator;
+        private int _zusatzinfoInhaltPos;
         private int _stuck;
         private double _gewicht;
         private int _zahlweise; // mandatory if 35|36|83|84
@@ -1323,31 +1316,11 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         public void GetBeleginformationArt()
         {
-            // Steps one entry forward per call. IEnumerator<string>.Current on a List enumerator
-            // returns null before the first MoveNext and after the last one, without throwing.
-            // Null therefore means the walk has not started or has run out.
-            if (this._beleginfoArtIterator.Current != null)
-            {
-                // If an entry was added since this walk started, MoveNext throws
-                // InvalidOperationException because the list has changed. At the end of the list
-                // it returns false, and the field keeps its last value.
-                if (this._beleginfoArtIterator.MoveNext())
-                {
-                    this._beleginfoArt = this._beleginfoArtIterator.Current;
-                }
-            }
-            else
-            {
-                // A fresh enumerator starts over from the first entry. With entries A and B,
-                // successive calls give A, B, B (unchanged, walk ends), A, B and so on. An empty
-                // list leaves the field untouched. A null entry mid-list also sends the next call
-                // back to the start.
-                this._beleginfoArtIterator = this._beleginfoArtList.GetEnumerator();
-                if (this._beleginfoArtIterator.MoveNext())
-                {
-                    this._beleginfoArt = this._beleginfoArtIterator.Current;
-                }
-            }
+            // Steps one entry forward per call, over the 8 columns the writer reads. Past the stored
+            // entries the field is empty, and after the 8th call the walk starts over at the first
+            // entry. With entries A and B, the calls give A, B, "", "", "", "", "", "", then A again.
+            this._beleginfoArt = this._beleginfoArtPos < this._beleginfoArtList.Count ? this._beleginfoArtList[this._beleginfoArtPos] : string.Empty;
+            this._beleginfoArtPos = (this._beleginfoArtPos + 1) % 8;
         }
 
         /// <summary>
@@ -1365,21 +1338,8 @@ namespace Lannetra.Common.Datev.ImExport
         public void GetBeleginformationInhalt()
         {
             // Same walk as GetBeleginformationArt, but over the Inhalt list with its own position.
-            if (this._beleginfoInhaltIterator.Current != null)
-            {
-                if (this._beleginfoInhaltIterator.MoveNext())
-                {
-                    this._beleginfoInhalt = this._beleginfoInhaltIterator.Current;
-                }
-            }
-            else
-            {
-                this._beleginfoInhaltIterator = this._beleginfoInhaltList.GetEnumerator();
-                if (this._beleginfoInhaltIterator.MoveNext())
-                {
-                    this._beleginfoInhalt = this._beleginfoInhaltIterator.Current;
-                }
-            }
+            this._beleginfoInhalt = this._beleginfoInhaltPos < this._beleginfoInhaltList.Count ? this._beleginfoInhaltList[this._beleginfoInhaltPos] : string.Empty;
+            this._beleginfoInhaltPos = (this._beleginfoInhaltPos + 1) % 8;
         }
 
         /// <summary>
@@ -1396,22 +1356,9 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         public void GetZusatzinformationArt()
         {
-            // Same walk as GetBeleginformationArt, over the Zusatzinfo Art list.
-            if (this._zusatzinfoArtIterator.Current != null)
-            {
-                if (this._zusatzinfoArtIterator.MoveNext())
-                {
-                    this._zusatzinfoArt = this._zusatzinfoArtIterator.Current;
-                }
-            }
-            else
-            {
-                this._zusatzinfoArtIterator = this._zusatzinfoArtList.GetEnumerator();
-                if (this._zusatzinfoArtIterator.MoveNext())
-                {
-                    this._zusatzinfoArt = this._zusatzinfoArtIterator.Current;
-                }
-            }
+            // Same walk as GetBeleginformationArt, over the 20 Zusatzinfo Art columns.
+            this._zusatzinfoArt = this._zusatzinfoArtPos < this._zusatzinfoArtList.Count ? this._zusatzinfoArtList[this._zusatzinfoArtPos] : string.Empty;
+            this._zusatzinfoArtPos = (this._zusatzinfoArtPos + 1) % 20;
         }
 
         /// <summary>
@@ -1429,22 +1376,9 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         public void GetZusatzinformationInhalt()
         {
-            // Same walk as GetBeleginformationArt, over the Zusatzinfo Inhalt list.
-            if (this._zusatzinfoInhaltIterator.Current != null)
-            {
-                if (this._zusatzinfoInhaltIterator.MoveNext())
-                {
-                    this._zusatzinfoInhalt = this._zusatzinfoInhaltIterator.Current;
-                }
-            }
-            else
-            {
-                this._zusatzinfoInhaltIterator = this._zusatzinfoInhaltList.GetEnumerator();
-                if (this._zusatzinfoInhaltIterator.MoveNext())
-                {
-                    this._zusatzinfoInhalt = this._zusatzinfoInhaltIterator.Current;
-                }
-            }
+            // Same walk as GetBeleginformationArt, over the 20 Zusatzinfo Inhalt columns.
+            this._zusatzinfoInhalt = this._zusatzinfoInhaltPos < this._zusatzinfoInhaltList.Count ? this._zusatzinfoInhaltList[this._zusatzinfoInhaltPos] : string.Empty;
+            this._zusatzinfoInhaltPos = (this._zusatzinfoInhaltPos + 1) % 20;
         }
         #endregion
 

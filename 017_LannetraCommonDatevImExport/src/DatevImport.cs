@@ -91,12 +91,13 @@ namespace Lannetra.Common.Datev.ImExport
             using (var reader = new StreamReader(_path, encg))
             {
                 DatevPersonalAccountRecord booking = null;
-                //First, skip header line
+                //First, the header line: the reader takes the version and booking period from it
                 var line = reader.ReadLine();
                 if (line == null)
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
+                _reader.ReadNextHeader(line);
 
                 //Get just the header, as the personal record
                 line = reader.ReadLine();
@@ -105,11 +106,9 @@ namespace Lannetra.Common.Datev.ImExport
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
-                // Quotes are removed from the second line before the column-title check. That
-                // stripped line is also what gets parsed, while later lines are passed on with
-                // their quotes.
-                line = line.Replace("\"", "");
-                var lineAsList = line.Split(';').ToList();
+                // Quotes are removed from the second line only for the column-title check; a data
+                // line is parsed with its quotes, like the later lines.
+                var lineAsList = line.Replace("\"", "").Split(';').ToList();
                 // If the second line is a column-title row starting with "Konto", it is skipped.
                 // Otherwise it is the first data record.
                 if (lineAsList[0] != "Konto")
@@ -144,12 +143,13 @@ namespace Lannetra.Common.Datev.ImExport
             using (var reader = new StreamReader(_path, encg))
             {
                 DatevImpersonalAccountRecord booking = null;
-                //First, skip header line
+                //First, the header line: the reader takes the version and booking period from it
                 var line = reader.ReadLine();
                 if (line == null)
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
+                _reader.ReadNextHeader(line);
 
                 //Get just the header, as the account record
                 line = reader.ReadLine();
@@ -157,8 +157,7 @@ namespace Lannetra.Common.Datev.ImExport
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
-                line = line.Replace("\"", "");
-                var lineAsList = line.Split(';').ToList();
+                var lineAsList = line.Replace("\"", "").Split(';').ToList();
                 // This is the same column-title check as for personal accounts.
                 if (lineAsList[0] != "Konto")
                 {
@@ -190,12 +189,13 @@ namespace Lannetra.Common.Datev.ImExport
             using (var reader = new StreamReader(_path, encg))
             {
                 DatevBookingRecord booking = null;
-                //First, skip header line
+                //First, the header line: the reader takes the version and booking period from it
                 var line = reader.ReadLine();
                 if (line == null)
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
+                _reader.ReadNextHeader(line);
 
                 //Get just the header, as the booking record
                 line = reader.ReadLine();
@@ -203,8 +203,7 @@ namespace Lannetra.Common.Datev.ImExport
                 {
                     throw new EndOfStreamException("Invalid import file!");
                 }
-                line = line.Replace("\"", "");
-                var lineAsList = line.Split(';').ToList();
+                var lineAsList = line.Replace("\"", "").Split(';').ToList();
                 // Booking files have their column-title row start with "Umsatz (ohne
                 // Soll/Haben-Kz)" instead of "Konto".
                 if (lineAsList[0] != "Umsatz (ohne Soll/Haben-Kz)")

@@ -181,21 +181,20 @@ namespace Lannetra.Common.Datev.ImExport
 
         private IList<BankInfo> _bankList;
 
-        private IEnumerator<BankInfo> _bankIterator;
+        private int _bankPos;
 
         private string _indivFeld;
 
         private IList<string> _indivFeldList;
 
-        private IEnumerator<string> _indivFeldIterator;
+        private int _indivFeldPos;
 
         private BillingAddress _billingAddress;
 
         /// <summary>
         /// Every collection and helper object is created here, so the bank and billing address
-        /// setters never see null. Both enumerators are taken over the still empty lists. Their
-        /// Current is null, which is what makes the first GetBank or GetIndividualFeld start over
-        /// at the first entry.
+        /// setters never see null. Both positions start at 0, so the first GetBank or
+        /// GetIndividualFeld gives the first entry.
         /// </summary>
         public DatevPersonalAccountRecord()
         {
@@ -203,8 +202,6 @@ namespace Lannetra.Common.Datev.ImExport
             _bankInfo = new BankInfo();
             _billingAddress = new BillingAddress();
             _indivFeldList = new List<string>();
-            _indivFeldIterator = _indivFeldList.GetEnumerator();
-            _bankIterator = _bankList.GetEnumerator();
         }
 
         #region Stammdaten
@@ -1204,85 +1201,83 @@ namespace Lannetra.Common.Datev.ImExport
         }
 
         /// <summary>
-        /// The bank properties are split: getters read the entry under the GetBank cursor, while
-        /// setters write the staging entry that AddBank commits. A value just set is therefore not
-        /// what the getter returns until it has been added and stepped to. Before the first GetBank
-        /// the cursor's Current is null, so any getter here throws NullReferenceException. Length
-        /// and range checks for these fields are left to BankInfo.
+        /// The bank properties read and write the staging entry: setters fill it for AddBank to
+        /// commit, and GetBank loads the next stored entry (or an empty one) into it for the
+        /// getters. Length and range checks for these fields are left to BankInfo.
         /// </summary>
         public int Bankleitzahl
         {
-            get { return _bankIterator.Current.Bankleitzahl; }
+            get { return _bankInfo.Bankleitzahl; }
 
             set { _bankInfo.Bankleitzahl = value; }
         }
 
         public string BankBezeichnung
         {
-            get { return _bankIterator.Current.BankBezeichnung; }
+            get { return _bankInfo.BankBezeichnung; }
 
             set { _bankInfo.BankBezeichnung = value; }
         }
 
         public long BankKontonummer
         {
-            get { return _bankIterator.Current.BankKontonummer; }
+            get { return _bankInfo.BankKontonummer; }
 
             set { _bankInfo.BankKontonummer = value; }
         }
 
         public string LanderKennzeichen
         {
-            get { return _bankIterator.Current.LanderKennzeichen; }
+            get { return _bankInfo.LanderKennzeichen; }
 
             set { _bankInfo.LanderKennzeichen = value; }
         }
 
         public string Iban
         {
-            get { return _bankIterator.Current.Iban; }
+            get { return _bankInfo.Iban; }
 
             set { _bankInfo.Iban = value; }
         }
 
         public int IbanKorrekt
         {
-            get { return _bankIterator.Current.IbanKorrekt; }
+            get { return _bankInfo.IbanKorrekt; }
 
             set { _bankInfo.IbanKorrekt = value; }
         }
 
         public string SwiftCode
         {
-            get { return _bankIterator.Current.SwiftCode; }
+            get { return _bankInfo.SwiftCode; }
 
             set { _bankInfo.SwiftCode = value; }
         }
 
         public string AbwKontoinhaber
         {
-            get { return _bankIterator.Current.AbwKontoinhaber; }
+            get { return _bankInfo.AbwKontoinhaber; }
 
             set { _bankInfo.AbwKontoinhaber = value; }
         }
 
         public int KennzHauptbankverb
         {
-            get { return _bankIterator.Current.KennzHauptbankverb; }
+            get { return _bankInfo.KennzHauptbankverb; }
 
             set { _bankInfo.KennzHauptbankverb = value; }
         }
 
         public DateTime BankverbGultigVon
         {
-            get { return _bankIterator.Current.BankverbGultigVon; }
+            get { return _bankInfo.BankverbGultigVon; }
 
             set { _bankInfo.BankverbGultigVon = value; }
         }
 
         public DateTime BankverbGultigBis
         {
-            get { return _bankIterator.Current.BankverbGultigBis; }
+            get { return _bankInfo.BankverbGultigBis; }
 
             set { _bankInfo.BankverbGultigBis = value; }
         }
@@ -2478,31 +2473,14 @@ namespace Lannetra.Common.Datev.ImExport
         }
 
         /// <summary>
-        /// Works like GetBank for custom fields: it restarts from the first entry when the cursor
-        /// has no current value, otherwise it steps forward, and it leaves IndivFeld unchanged once
-        /// the end is reached or when the list is empty. Because a null Current is read as
-        /// "restart", a null entry in the list sends the next call back to the first entry.
+        /// Works like GetBank for custom fields: each call loads the next stored entry into
+        /// IndivFeld, or an empty value past the end, and after the writer's 15 columns the walk
+        /// starts over at the first entry.
         /// </summary>
         public void GetIndividualFeld()
         {
-            if (_indivFeldIterator.Current == null)
-            {
-                // A fresh enumerator is taken for the same reason as in GetBank. An enumerator
-                // created before later AddIndivFeld calls would throw on MoveNext.
-                _indivFeldIterator = _indivFeldList.GetEnumerator();
-
-                if (_indivFeldIterator.MoveNext())
-                {
-                    _indivFeld = _indivFeldIterator.Current;
-                }
-            }
-            else
-            {
-                if (_indivFeldIterator.MoveNext())
-                {
-                    _indivFeld = _indivFeldIterator.Current;
-                }
-            }
+            _indivFeld = _indivFeldPos < _indivFeldList.Count ? _indivFeldList[_indivFeldPos] : string.Empty;
+            _indivFeldPos = (_indivFeldPos + 1) % 15;
         }
 
         /// <summary>
@@ -2519,43 +2497,15 @@ namespace Lannetra.Common.Datev.ImExport
         }
 
         /// <summary>
-        /// Steps the bank cursor one entry forward and copies that entry into the staging slot. If
-        /// the cursor has no current entry, a fresh enumerator is taken over the list and moved to
-        /// the first entry. That happens on the first call, and again after the previous walk has
-        /// run past the end, because the List enumerator resets Current to null once MoveNext
-        /// returns false. So repeated calls cycle through the list: entry 1, 2, …, n, then the end
-        /// is reached (the staging slot keeps entry n), then entry 1 again. On an empty list
-        /// nothing changes.
+        /// Steps the bank cursor one entry forward and copies that entry into the staging slot,
+        /// or a fresh empty entry once the stored ones run out. The writer reads 10 bank blocks
+        /// per line, so after the 10th call the walk starts over at the first entry. The staging
+        /// slot is then the stored entry itself, so the bank setters edit it in place.
         /// </summary>
         public void GetBank()
         {
-            if (_bankIterator.Current == null)
-            {
-                // A new enumerator is needed here because the one made in the constructor, or at
-                // the previous restart, was taken before later AddBank calls. A List enumerator
-                // throws InvalidOperationException from MoveNext once the list has changed under
-                // it.
-                _bankIterator = _bankList.GetEnumerator();
-
-                if (_bankIterator.MoveNext())
-                {
-                    // After this assignment the staging slot and the list entry are the same
-                    // object, so the bank setters now edit the stored entry in place instead of a
-                    // new pending one. A following AddBank would append that same object a second
-                    // time.
-                    _bankInfo = _bankIterator.Current;
-                }
-            }
-            else
-            {
-                // Calling AddBank between two GetBank calls while a walk is under way makes this
-                // MoveNext throw InvalidOperationException, since the list was modified after the
-                // enumerator was taken.
-                if (_bankIterator.MoveNext())
-                {
-                    _bankInfo = _bankIterator.Current;
-                }
-            }
+            _bankInfo = _bankPos < _bankList.Count ? _bankList[_bankPos] : new BankInfo();
+            _bankPos = (_bankPos + 1) % 10;
         }
 
         #endregion

@@ -205,17 +205,7 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                 {
                     if ((temp.Where(c => c == '"')).ToList().Count%2 == 0)
                     {
-                        //replace leading and trailing quotes
-                        if (temp.StartsWith("\"", StringComparison.Ordinal) && temp.EndsWith("\"", StringComparison.Ordinal))
-                        {
-                            // Quotes are removed only when they enclose the whole field; a field
-                            // quoted on one side only keeps its quote.
-                            temp = temp.Substring(1, temp.Length - 2);
-                        }
-                        // Doubled quotes inside the field are reduced to one only after the
-                        // enclosing quotes are gone.
-                        temp = temp.Replace("\"\"", "\"");
-                        output.Add(temp);
+                        output.Add(Unquote(temp));
                         temp = "";
                     }
                     else
@@ -228,8 +218,23 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                     temp += car;
                 }
             }
-            output.Add(temp);
+            // The last field has no semicolon after it and is unquoted the same way.
+            output.Add(Unquote(temp));
             return output.ToList();
+        }
+
+        private static string Unquote(string temp)
+        {
+            //replace leading and trailing quotes
+            if (temp.Length > 1 && temp.StartsWith("\"", StringComparison.Ordinal) && temp.EndsWith("\"", StringComparison.Ordinal))
+            {
+                // Quotes are removed only when they enclose the whole field; a field
+                // quoted on one side only keeps its quote.
+                temp = temp.Substring(1, temp.Length - 2);
+            }
+            // Doubled quotes inside the field are reduced to one only after the
+            // enclosing quotes are gone.
+            return temp.Replace("\"\"", "\"");
         }
 
         /// <summary>
