@@ -74,6 +74,29 @@ namespace Tallatix.UI
          ,NavigationMouseOverText = 3005
          ,NavigationSelectedText = 3006
          ,NavigationSelectedBackground = 3007
+         ,TabPageNormalBackColor = 9010
+         ,TabPageNormalBackColorFlat = 9011
+         ,TabPageNormalBorderColorWithFocus = 9012
+         ,TabPageNormalBorderColorWithoutFocus = 9013
+         ,TabPageSelectedBackColor = 9014
+         ,TabPageNonSelectedBorderColorWithFocus = 9015
+         ,TabPageNonSelectedBorderColorWithoutFocus = 9016
+         ,TabPageHeaderSelectedBackColor = 9017
+         ,TabPageHeaderNormalBorderColor = 9018
+         ,ViewHeaderBackground = 11004
+         ,ViewHeaderText = 11005
+         ,ViewHeaderText2 = 11006
+         ,ViewHeaderMenu = 11007
+         ,ViewHeaderLogin = 11008
+         ,SelectionControlBackground = 12006
+         ,SelectionControlSelectedBackground = 12007
+         ,SelectionControlSelectedForeground = 12008
+         ,SelectionControlUnselectedBackground = 12009
+         ,SelectionControlMouseOverBackground = 12010
+         ,SelectionControlDisabledBackground = 12011
+         ,ScriptingExplorerMenuSelected = 15001
+         ,lxColUIWindowActiveText = 16001
+         ,lxColUIInactiveGridSelectedText = 16002
     }
     public enum LxFont : int
     {
@@ -95,6 +118,9 @@ namespace Tallatix.UI
          ,DataNavText = 13001
          ,Navigation = 3001
          ,NavigationActive = 3002
+         ,TabPageHeader = 9003
+         ,ViewHeaderMenu = 11002
+         ,SelectionControlUnselected = 12002
     }
     public enum LxMeasure : int
     {
@@ -148,6 +174,18 @@ namespace Tallatix.UI
          ,NavigationItemHeight = 3002
          ,NavigationTriangleOffset = 3003
          ,NavigationTextOffset = 3004
+         ,TabPageLeftIndent = 9006
+         ,TabPageRightIndent = 9007
+         ,TabPageLeftRightHeight = 9008
+         ,TabPageRightStartPointX = 9009
+         ,ViewHeaderMarginTop = 11003
+         ,ViewHeaderMarginLeft = 11004
+         ,ViewHeaderMarginRight = 11005
+         ,ViewHeaderTitleHeight = 11006
+         ,ViewHeaderDialogMarginTop = 11007
+         ,SelectorToolBarItemSpacing = 12004
+         ,lxMeasUISpacing = 16001
+         ,lxMeasUISharpCorner = 16002
     }
 
     
@@ -173,6 +211,14 @@ namespace Tallatix.UI
         }
         public ManagedUISettings()
         {
+        }
+
+        /// <summary>
+        /// Loads the settings from the given file into the native module; "" keeps the defaults.
+        /// </summary>
+        public unsafe void Init(string settingsFile)
+        {
+            Module1.LX_UI_Init(this.GetImpl(), settingsFile);
         }
 
         
@@ -208,6 +254,11 @@ namespace Tallatix.UI
         public unsafe System.Drawing.Font GetFont(LxFont font)
         {
             CFont* fontWin32 = Module1.LX_UI_Font_Get(this.GetImpl(), (eLxFont)font);
+            if(fontWin32 != null && Type.GetType("Mono.Runtime") != null)
+            {
+                // Mono's FromHfont cannot read a font handle: the font from the module's face, size and style.
+                return new System.Drawing.Font(new string(fontWin32->faceName), fontWin32->emSize, (System.Drawing.FontStyle)fontWin32->style);
+            }
             if(fontWin32 != null)
             {
                 // FromHfont builds a managed Font from the native handle. The returned Font

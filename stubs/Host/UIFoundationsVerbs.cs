@@ -1,0 +1,72 @@
+// Verbs of the UI foundations (issue 4): 015 theme settings, 011 HighDPI, 005 exception dialogs,
+// 007 progress dialog, 008 progress indicator. Each calls the part as its callers do.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Tallatix.Common.HighDPI;
+using Tallatix.UI;
+
+namespace Host
+{
+    public static partial class Verbs
+    {
+        /// <summary>Host UISettings key...: each key's colour, measure and font from the UI settings (as 009, 014, 021 read them).</summary>
+        public static int UISettings(string[] args)
+        {
+            ManagedUISettings settings = new ManagedUISettings();
+            settings.Init("");
+            foreach (string key in args)
+            {
+                LxColor color;
+                LxMeasure measure;
+                LxFont font;
+                bool found = false;
+                if (Enum.TryParse(key, out color))
+                {
+                    Console.WriteLine("color   " + key + " = " + ColorTranslator.ToHtml(settings.GetColor(color)));
+                    found = true;
+                }
+                if (Enum.TryParse(key, out measure))
+                {
+                    Console.WriteLine("measure " + key + " = " + settings.GetMeasure(measure));
+                    found = true;
+                }
+                if (Enum.TryParse(key, out font))
+                {
+                    Font f = settings.GetFont(font);
+                    Console.WriteLine("font    " + key + " = " + f.Name + ", " + f.SizeInPoints + "pt, " + f.Style);
+                    found = true;
+                }
+                if (!found)
+                {
+                    Console.WriteLine("unknown " + key);
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>Host HighDpi value...: scales and unscales each value, then lays out a HighDPIForm designed at 96 DPI and prints its child's bounds.</summary>
+        public static int HighDpi(string[] args)
+        {
+            HighDPIHelper dpi = HighDPIHelper.GetInstance();
+            Console.WriteLine("DPI " + dpi.GetDPIX() + " x " + dpi.GetDPIY());
+            foreach (string arg in args)
+            {
+                int value = int.Parse(arg);
+                Console.WriteLine(value + ": ScaleX " + dpi.ScaleX(value) + ", ScaleY " + dpi.ScaleY(value) + ", UnscaleX " + dpi.UnscaleX(value) + ", UnscaleY " + dpi.UnscaleY(value));
+            }
+            using (HighDPIForm form = new HighDPIForm())
+            {
+                form.Text = "HighDPIForm";
+                Button button = new Button { Text = "120 x 30 at (10, 10)", Bounds = new Rectangle(10, 10, 120, 30) };
+                form.Controls.Add(button);
+                form.Shown += (s, e) => { Console.WriteLine("form: button " + button.Bounds + ", " + form.AutoScaleMode + " " + form.CurrentAutoScaleDimensions); };
+                Timer timer = new Timer { Interval = 3000 };
+                timer.Tick += (s, e) => form.Close();
+                timer.Start();
+                Application.Run(form);
+            }
+            return 0;
+        }
+    }
+}
