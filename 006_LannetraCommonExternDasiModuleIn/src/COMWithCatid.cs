@@ -68,7 +68,7 @@ namespace Lannetra.Common.ExternDasiModuleIntegration
                 RegistryKey subKey = rootKey.OpenSubKey("CLSID\\{" + guid + "}", /*writable=*/true);
                 // CreateSubKey opens an existing key instead of failing, so registering twice
                 // leaves one category entry.
-                subKey.CreateSubKey("Implemented Categories\\{" + catid + "}");
+                subKey.CreateSubKey("Implemented Categories\\{" + catid.Trim('{', '}') + "}");
                 subKey.Close();
             }
             catch (Exception e)
