@@ -18,8 +18,7 @@ namespace Lannetra.Common.Datev.ImExport
         /// </summary>
         public DatevBookingRecord()
         {
-            // The lists are created before their enumerators because GetEnumerator needs a live
-            // list. Each list is paired with one of the four Add/Get method pairs.
+            // Each list is paired with one of the four Add/Get method pairs.
             this._beleginfoArtList = new List<string>();
             this._beleginfoInhaltList = new List<string>();
             this._zusatzinfoArtList = new List<string>();
