@@ -58,7 +58,7 @@ namespace Tallatix.Common.Exceptions.Presentation {
                 // if we were not able to call the native dialog, we display it now without email forwarding
                 if (!showWith2) {
                     // The fallback is a plain message box with no owner, and it offers no email.
-                    System.Windows.Forms.MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fehler: {0}\n{1}\n{2}", ErrorIdentifier, message, details));
+                    System.Windows.Forms.MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fehler: {0}\n{1}\n{2}", errorIdentifier, message, details));
                 }
             } catch (System.Exception exMainEx) {
                 // Normally this should not happen, but it's better to display something then silently ignore the error!

@@ -3,6 +3,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Tallatix.Common.Exceptions;
+using Tallatix.Common.Exceptions.Presentation;
 using Tallatix.Common.HighDPI;
 using Tallatix.UI;
 
@@ -67,6 +69,34 @@ namespace Host
                 Application.Run(form);
             }
             return 0;
+        }
+
+        /// <summary>Host CustomerError id message [inner message]: the customer's error message for a BaseException with that id (as 002 shows its errors).</summary>
+        public static int CustomerError(string[] args)
+        {
+            ExceptionDialogs.ShowExceptionToCustomer(MakeException(args));
+            return 0;
+        }
+
+        /// <summary>Host DeveloperError id message [inner message]: the developer's exception inspector for the same exception.</summary>
+        public static int DeveloperError(string[] args)
+        {
+            ExceptionDialogs.ShowExceptionToDeveloper(MakeException(args));
+            return 0;
+        }
+
+        private static Exception MakeException(string[] args)
+        {
+            // thrown once, so that it carries a source and a stack trace
+            Exception inner = args.Length > 2 ? new InvalidOperationException(args[2]) : null;
+            try
+            {
+                throw new BaseException(args[1], inner) { ErrorIdentifier = args[0] };
+            }
+            catch (BaseException ex)
+            {
+                return ex;
+            }
         }
     }
 }
