@@ -12,7 +12,6 @@ using DevExpress.XtraTab.Drawing;
 using DevExpress.Utils.Drawing;
 using DevExpress.LookAndFeel;
 using System.ComponentModel;
-using Tallatix.Common.Infrastructure;
 
 #endregion Using Directives
 

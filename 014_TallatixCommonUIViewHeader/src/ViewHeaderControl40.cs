@@ -348,7 +348,7 @@ namespace Tallatix.Common.UI.ViewHeader
                 {
                     _panelDialog.Visible = false;
 #pragma warning disable 0618
-                    _toolStrip.Bounds = new Rectangle(0, 0, Height, Width);
+                    _toolStrip.Bounds = new Rectangle(0, 0, Width, Height);
 #pragma warning restore 0618
                     var newRenderer = new ViewHeaderControlRenderer();
                     ManagedUISettings uiSettings = new ManagedUISettings();
