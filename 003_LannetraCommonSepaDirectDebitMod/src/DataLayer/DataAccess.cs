@@ -1,7 +1,7 @@
 using Lannetra.Common.Sepa.DataExchangeContainer.Interfaces;
 using Lannetra.Common.Sepa.DataProvider.Interfaces;
 using Lannetra.Common.Sepa.DirectDebit.Model.BusinessLayer;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 using Tallatix.BusinessComponents.Administration.Objects;
 using Tallatix.BusinessComponents.Core.Objects;
 using Tallatix.Common.Exceptions;

@@ -386,9 +386,9 @@ namespace Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint
           return templateDataSource.ContactItem.City;
 
         case TemplateElement.Type:
-          // Only a GovermentToBusiness mandate is described as a B2B mandate; every other type
+          // Only a B2B mandate gets the B2B description (Abbuchungsauftrag); every other type
           // gets the basic description.
-          return templateDataSource.MandateItem.Type == MandateSepaType.GovermentToBusiness
+          return templateDataSource.MandateItem.Type == MandateSepaType.B2B
                    ? B2BMandateTypeDescription : BasicMandateTypeDescription;
 
         case TemplateElement.Zip:

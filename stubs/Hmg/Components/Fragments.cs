@@ -44,10 +44,11 @@ namespace Hmg.Core.Components.Fragments
 
         internal void AddExtension(string pointName, IDictionary<string, string> properties)
         {
+            // An extension of a point no installed part declares is left out.
             var point = GetExtensionPoint(pointName);
             if (point == null)
             {
-                throw new InvalidOperationException("Extension point not registered: " + pointName);
+                return;
             }
 
             var extension = (Extension)Activator.CreateInstance(point.ExtensionType);
