@@ -4,7 +4,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 
 namespace Host
 {
@@ -20,7 +19,7 @@ namespace Host
                 Console.WriteLine("Host <verb> [args]; verbs: " + string.Join(", ", verbs.Select(m => m.Name).OrderBy(n => n)));
                 return 2;
             }
-            Application.EnableVisualStyles();
+            Console.OutputEncoding = System.Text.Encoding.UTF8;
             return (int)verb.Invoke(null, new object[] { args.Skip(1).ToArray() });
         }
     }
