@@ -5,7 +5,6 @@ using Hmg.Core.Diagnostics.Logging;
 using Tallatix.InternetUpdate.BL.Configuration;
 using Tallatix.InternetUpdate.BL.ErrorHandling;
 using Tallatix.InternetUpdate.BL.Properties;
-using Tallatix.InternetUpdate.UI;
 
 namespace Tallatix.InternetUpdate
 {

@@ -9,14 +9,13 @@ using System.Management;
 
 using Microsoft.Win32;
 
-using Valvavel.InstallationService.Common;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.InstallationService.Common;
+using Hmg.Core.Diagnostics.Logging;
 
 using Tallatix.Lisa.Interfaces;
 using Tallatix.InternetUpdate.BL;
 using Tallatix.InternetUpdate.BL.Configuration;
 using Tallatix.InternetUpdate.BL.ErrorHandling;
-using Tallatix.InternetUpdate.BL.PIA;
 using Tallatix.InternetUpdate.BL.INet;
 using Tallatix.InternetUpdate.BL.Marketing;
 

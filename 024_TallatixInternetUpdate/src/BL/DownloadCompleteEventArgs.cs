@@ -1,5 +1,5 @@
 using System;
-using Valvavel.InstallationService.Client;
+using Hmg.InstallationService.Client;
 using Tallatix.InternetUpdate.BL.Configuration;
 
 namespace Tallatix.InternetUpdate.BL

@@ -19,7 +19,7 @@ namespace Tallatix.InternetUpdate.BL
 		/// <summary>
 		/// Volatile so a cancel request set on one thread is seen by a download running on another.
 		/// </summary>
-		private volatile CancelMode _cancel = CancelMode.NoCancel;
+		private volatile CancelMode _cancel = CancelMode.none;
         /// <summary>
         /// MaxValue stands for "no valid build date"; the constructor resets to it when parsing
         /// fails.
@@ -184,7 +184,7 @@ namespace Tallatix.InternetUpdate.BL
 			this.WaitForExit = GetStringValue("WaitForExit"); // empty string when value was undefined
 
 			// The fallback is the old download routine.
-			var downloadMethodName = GetStringValue("DownloadMethod ");
+			var downloadMethodName = GetStringValue("DownloadMethod");
 			switch (downloadMethodName) {
 			case "InstallationService":
 				DownloadMethod = DownloadItemMethod.MethodInstallationService;

@@ -20,7 +20,6 @@ using Tallatix.InternetUpdate.BL.ErrorHandling;
 using Tallatix.InternetUpdate.BL.Feedback;
 using Tallatix.InternetUpdate.BL.ProxyHandling;
 using Tallatix.InternetUpdate.BL.SpecialServices;
-using Tallatix.InternetUpdate.BL.TestServices;
 using LxInfoService.General;
 using Tallatix.Components.LxWebAccess;
 using Tallatix.InternetUpdate.BL.Properties;

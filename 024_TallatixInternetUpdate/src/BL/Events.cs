@@ -13,7 +13,7 @@ namespace Tallatix.InternetUpdate.BL {
 
   public delegate void BeforeDownloadsStartedHandler(object sender);
 
-  public delegate void LastDownloadCompleteHandler(object sender, LastDownloadCompleteEventArgs e);
+  public delegate void LastDownloadCompleteHandler(object sender);
 
   public delegate void AfterLastDownloadHandler(object sender);
 

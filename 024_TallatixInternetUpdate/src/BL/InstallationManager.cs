@@ -14,6 +14,7 @@ using Tallatix.InternetUpdate.Communication;
 using Hmg.Core.Diagnostics.Logging;
 using Hmg.InstallationService.Client;
 using Hmg.InstallationService.Common;
+using ActionResult = Hmg.InstallationService.Common.ActionResult;
 
 namespace Tallatix.InternetUpdate.BL
 {
@@ -412,7 +413,7 @@ namespace Tallatix.InternetUpdate.BL
                         title = title.ToLower();
                         var find = new EnumWindows();
                         find.GetWindows();
-                        foreach (var item in find.Items)
+                        foreach (EnumWindowsItem item in find.Items)
                         {
                             var itemTitle = item.Text;
                             // The title match is a case-insensitive substring search over all

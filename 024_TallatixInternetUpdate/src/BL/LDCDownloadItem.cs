@@ -1,6 +1,5 @@
 using System.IO;
-using dznet;
-using Valvavel.InstallationService.Client;
+using Hmg.InstallationService.Client;
 using Tallatix.InternetUpdate.BL.Configuration;
 
 namespace Tallatix.InternetUpdate.BL

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 using Tallatix.InternetUpdate.BL.General;
 using Tallatix.InternetUpdate.BL.Properties;
 using System;

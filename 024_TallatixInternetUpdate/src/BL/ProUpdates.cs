@@ -1,9 +1,9 @@
 using System;
-using Valvavel.InstallationService.Client;
-using Valvavel.InstallationService.Common;
-using Valvavel.InstallationService.Common.Service.ResultInfoObjects;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.InstallationService.Client;
+using Hmg.InstallationService.Common;
+using Hmg.Core.Diagnostics.Logging;
 using System.IO;
+using LxInfoService.General;
 using Tallatix.InternetUpdate.BL.Configuration;
 
 namespace Tallatix.InternetUpdate.BL

@@ -1,7 +1,6 @@
 namespace Tallatix.InternetUpdate.BL
 {
-    using Valvavel.Core.Diagnostics.Logging;
-    using Valvavel.Core.Utility;
+    using Hmg.Core.Diagnostics.Logging;
     using Janus.Windows.GridEX;
     using Tallatix.InternetUpdate.BL.ErrorHandling;
     using Tallatix.InternetUpdate.BL.Configuration;
@@ -1574,7 +1573,7 @@ namespace Tallatix.InternetUpdate.BL
         /// <param name="action">
         /// The action.
         /// </param>
-        [SuppressMessage("Microsoft.Design", "CA1062:Validateargumentsofpubliccmethods", MessageId = "0", Justification = "Existing code"), SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "TODO: Check"), SuppressMessage("Microsoft.Globalization", "CA1303:Donotpassliteralsasloc1/2arguments", MessageId = "Valvavel.Core.Diagnostics.Logging.ILogger.Debug(System.String)", Justification = "TODO: Check")]
+        [SuppressMessage("Microsoft.Design", "CA1062:Validateargumentsofpubliccmethods", MessageId = "0", Justification = "Existing code"), SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "TODO: Check"), SuppressMessage("Microsoft.Globalization", "CA1303:Donotpassliteralsasloc1/2arguments", MessageId = "Hmg.Core.Diagnostics.Logging.ILogger.Debug(System.String)", Justification = "TODO: Check")]
         private void _SetItemProgress(IDownloadItem item, int percent, string action = "")
         {
             try

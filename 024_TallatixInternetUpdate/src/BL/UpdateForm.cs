@@ -3,12 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using Tallatix.WizardFramework;
 using Tallatix.InternetUpdate.BL.General;
-using Valvavel.InstallationService.Common.Service;
 using Tallatix.InternetUpdate.BL.Configuration;
 using Tallatix.InternetUpdate.BL;
 using Tallatix.InternetUpdate.BL.Properties;
-using Valvavel.InstallationService.Client;
-using Valvavel.InstallationService.Common;
+using Hmg.InstallationService.Client;
+using Hmg.InstallationService.Common;
 using System.IO;
 
 namespace Tallatix.InternetUpdate.BL
@@ -160,7 +159,7 @@ namespace Tallatix.InternetUpdate.BL
             this._buttonCancel = new System.Windows.Forms.Button();
             this._buttonAction = new System.Windows.Forms.Button();
             this._buttonHelp = new System.Windows.Forms.Button();
-            this._panelRoundGroup = new Tallatix.InternetUpdate.BL.RoundedGroup2();
+            this._panelRoundGroup = new Tallatix.InternetUpdate.RoundedGroup2();
             this._labelHeaderSubTitle = new System.Windows.Forms.Label();
             this._labelTitle = new System.Windows.Forms.Label();
             this._updateControl = new Tallatix.InternetUpdate.BL.UpdateControl();

@@ -18,6 +18,9 @@ namespace Tallatix.InternetUpdate.BL {
 			get {
 			    // Returns zero once the window no longer exists, so a closed owner window is not
 			    // passed on.
+			    // user32 does not exist under Mono: there only a window of this process can be an owner.
+			    if (Type.GetType("Mono.Runtime") != null)
+			        return Control.FromHandle(_handle) != null ? _handle : IntPtr.Zero;
 			    return IsWindow(_handle) ? _handle : IntPtr.Zero;
             }
 		}

@@ -9,17 +9,13 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 
-using Valvavel.Core.Diagnostics.Logging;
-using Valvavel.Core.Exceptions;
+using Hmg.Core.Diagnostics.Logging;
 
 using Tallatix.Lisa.Interfaces;
 using Tallatix.InternetUpdate.BL.ErrorHandling;
-using Tallatix.InternetUpdate.BL.PIA;
 
 using Tallatix.InternetUpdate.BL.Marketing;
-using Tallatix.InternetUpdate.BL.Marketing.Feed;
 using Tallatix.InternetUpdate.BL.INet;
-using Tallatix.InternetUpdate.BL.Util;
 
 namespace Tallatix.InternetUpdate.BL.Configuration
 {

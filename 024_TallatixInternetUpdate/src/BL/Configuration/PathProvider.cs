@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Hmg.Core.Diagnostics.Logging;
-using Hmg.Core.IO;
 using Tallatix.InternetUpdate.BL.ErrorHandling;
 using System.Management;
 using Tallatix.InternetUpdate.BL.Properties;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Tallatix.InternetUpdate.BL.Configuration;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 
 namespace Tallatix.InternetUpdate.BL.ErrorHandling
 {

@@ -73,6 +73,14 @@ namespace Tallatix.InternetUpdate.BL.Feedback
       /// <summary>
       /// Operation während der eine Verbindung zum InstallationsService hergestellt wird.
       /// </summary>
-      ClientServerConnection
+      ClientServerConnection,
+      /// <summary>
+      /// Beim Programmstart: die Abfrage, ob eine Installation läuft, erreichte den InstallationsService nicht.
+      /// </summary>
+      IntStartupCheckForUpdatesRunningAlertError,
+      /// <summary>
+      /// Beim Programmstart: die Abfrage, ob eine Installation läuft, schlug fehl.
+      /// </summary>
+      IntStartupCheckForUpdatesAlertError
     }
 }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using Tallatix.Components.LxWebAccess;
 using System.IO;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 
 namespace Tallatix.InternetUpdate.BL.INet
 {

@@ -3,9 +3,7 @@ using Tallatix.Components.LxWebAccess;
 using Hmg.Core.Diagnostics.Logging;
 using System.Management;
 using Tallatix.InternetUpdate.BL.Configuration;
-using Tallatix.Mail.Adapter;
 using Tallatix.InternetUpdate.BL.Feedback;
-using Tallatix.Components.LxWebAccess.Impl;
 
 
 namespace Tallatix.InternetUpdate.BL.Marketing
