@@ -38,7 +38,8 @@ namespace Lannetra.Common.UI.ProgressBar
         {
             if (_progBar != null)
             {
-                _progBar.Init(caption, topText, progressText, count);
+                _progBar.Init(caption, progressText, string.Empty, count);
+                _progBar.UpdateTopText(topText);
             }
         }
 
@@ -54,11 +55,11 @@ namespace Lannetra.Common.UI.ProgressBar
                 // dialog's handle; Invoke then blocks until that thread has run the call.
                 if (_progBar.InvokeRequired)
                 {
-                    _progBar.Invoke(new InitWithProgressCallback(_progBar.Init), caption, topText, bottomText, progressText, count);
+                    _progBar.Invoke(new InitWithProgressCallback(_progBar.Init), caption, topText, progressText, bottomText, count);
                 }
                 else
                 {
-                    _progBar.Init(caption, topText, bottomText, progressText, count);
+                    _progBar.Init(caption, topText, progressText, bottomText, count);
                 }
             }
         }
@@ -121,6 +122,7 @@ namespace Lannetra.Common.UI.ProgressBar
         {
             if (_progBar != null)
             {
+                WaitForDialog();
                 if (_progBar.InvokeRequired)
                 {
                     _progBar.Invoke(new CloseCallback(_progBar.Close));
@@ -184,6 +186,32 @@ namespace Lannetra.Common.UI.ProgressBar
                 _dialogInitialized = true;
             }
         }
+
+        private void WaitForDialog()
+        {
+            // InvokeRequired reports false while no handle exists, so a Close or Dispose before
+            // the dialog thread has created it would run on the wrong thread and a Close be lost.
+            // The flag is polled every 100 ms until the handle exists.
+            if (_showDialog)
+            {
+                bool dlgInitialized = false;
+                while (!dlgInitialized)
+                {
+                    lock (_threadLock)
+                    {
+                        dlgInitialized = _dialogInitialized;
+                    }
+
+                    if (!dlgInitialized)
+                    {
+                        // Wenn der Dialog noch nicht vollständig im nebenläufigen Thread initialisiert ist ...
+                        // Kling solange Schleifchen bis es einfach geht
+                        Thread.Sleep(100);
+                    }
+
+                }
+            }
+        }
         #endregion
 
 
@@ -200,31 +228,11 @@ namespace Lannetra.Common.UI.ProgressBar
             {
                 if (_progBar != null)
                 {
-                    // InvokeRequired reports false while no handle exists, so disposing before the
-                    // dialog thread has created it would run Dispose on the wrong thread. The flag
-                    // is polled every 100 ms until the handle exists.
-                    if (_showDialog)
-                    {
-                        bool dlgInitialized = false;
-                        while (!dlgInitialized)
-                        {
-                            lock (_threadLock)
-                            {
-                                dlgInitialized = _dialogInitialized;
-                            }
+                    WaitForDialog();
 
-                            if (!dlgInitialized)
-                            {
-                                // Wenn der Dialog noch nicht vollständig im nebenläufigen Thread initialisiert ist ...
-                                // Kling solange Schleifchen bis es einfach geht
-                                Thread.Sleep(100);
-                            }
-
-                        }
-                    }
-
-                    // Dispose runs on the dialog's own thread, where its controls were created.
-                    if (_progBar.InvokeRequired)
+                    // Dispose runs on the dialog's own thread, where its controls were created;
+                    // once closed, Mono has already destroyed the handle, so it runs here.
+                    if (_progBar.InvokeRequired && _progBar.IsHandleCreated)
                     {
                         _progBar.Invoke(new DisposeCallback(_progBar.Dispose));
                     }
@@ -249,7 +257,7 @@ namespace Lannetra.Common.UI.ProgressBar
 
         private delegate void SetStepCallback();
 
-        private delegate void InitWithProgressCallback(string caption, string topText, string bottomText, string progressText, int countSteps);
+        private delegate void InitWithProgressCallback(string caption, string topText, string progressText, string bottomText, int countSteps);
         #endregion
 
         #region Events

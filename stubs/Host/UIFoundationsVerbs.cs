@@ -2,7 +2,10 @@
 // 007 progress dialog, 008 progress indicator. Each calls the part as its callers do.
 using System;
 using System.Drawing;
+using System.Threading;
+using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
+using Lannetra.Common.UI.ProgressBar;
 using Tallatix.Common.Exceptions;
 using Tallatix.Common.Exceptions.Presentation;
 using Tallatix.Common.HighDPI;
@@ -97,6 +100,34 @@ namespace Host
             {
                 return ex;
             }
+        }
+
+        /// <summary>Host ProgressDialog caption topText bottomText progressText count: the progress dialog driven from this (worker) thread, one step a second; Abbrechen stops it.</summary>
+        public static int ProgressDialog(string[] args)
+        {
+            int count = int.Parse(args[4]);
+            bool cancelled = false;
+            using (ProgressBarContext progress = new ProgressBarContext())
+            {
+                progress.Cancel += (s, e) => { cancelled = true; Console.WriteLine("Cancel"); };
+                progress.Init(args[0], args[1], args[2], args[3], count);
+                progress.Show();
+                for (int i = 1; i <= count && !cancelled; i++)
+                {
+                    Thread.Sleep(1000);
+                    progress.IncreaseStep();
+                    progress.UpdateBottomText(args[2] + " (" + i + "/" + count + ")");
+                    Console.WriteLine("step " + i);
+                }
+                if (!cancelled)
+                {
+                    progress.SetValue(count);
+                }
+                progress.ShowMessage(cancelled ? "Abgebrochen." : "Fertig.", args[0], MessageBoxButtons.OK, MessageBoxIcon.Information);
+                progress.Close();
+            }
+            Console.WriteLine("closed");
+            return 0;
         }
     }
 }
