@@ -901,6 +901,14 @@ namespace Tallatix.WizardFramework
 	        base.WndProc (ref m);
 		}//protected override void WndProc(ref Message m)
 		
+		protected override bool IsInputKey(Keys keyData)
+		{
+			// Mono sends no WM_GETDLGCODE: the arrow keys are claimed here as WndProc claims them on Windows.
+			if (Type.GetType("Mono.Runtime") != null && (keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Up || keyData == Keys.Down))
+				return true;
+			return base.IsInputKey(keyData);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			switch (e.KeyCode)
