@@ -81,8 +81,9 @@ namespace Lannetra.Components.OfficeExport.Word
 
         public void Save(string path, DocumentType documentType)
         {
-            _package.ChangeDocumentType(documentType == DocumentType.Document ? WordprocessingDocumentType.Document : WordprocessingDocumentType.Template);
+            // The changes go into the part first: changing the type copies the part's stored content.
             _package.MainDocumentPart.Document.Save();
+            _package.ChangeDocumentType(documentType == DocumentType.Document ? WordprocessingDocumentType.Document : WordprocessingDocumentType.Template);
             _package.Dispose();
             _package = null;
             File.WriteAllBytes(path, _stream.ToArray());

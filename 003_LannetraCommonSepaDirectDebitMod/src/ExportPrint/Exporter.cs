@@ -825,6 +825,13 @@ namespace Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint
           dataSet.WriteXml(ms, XmlWriteMode.WriteSchema);
           ms.Position = 0;
 
+          // Under Mono a stream read across domains hands no data back, so the export runs in this
+          // domain there.
+          if (Type.GetType("Mono.Runtime") != null)
+          {
+            return ExportToWordLetterCollectionTemplate(ms, templateFullPath, documentTemplate, outputFolder, appShortName);
+          }
+
           // The generation runs in a separate application domain based on the folder of this
           // assembly and using the current configuration file.
           var applicationDir = new FileInfo(typeof(Shuttle).Assembly.Location);
@@ -837,7 +844,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint
                                  };
 
           var evidence = new Evidence();
-          evidence.AddHostEvidence(new Zone(SecurityZone.MyComputer));
+          AddMyComputerZone(evidence);
           var domain = AppDomain.CreateDomain("qwertzlog", evidence, appDomainSetup);
           var shuttle = (Shuttle)domain.CreateInstanceAndUnwrap(typeof(Shuttle).Assembly.FullName, typeof(Shuttle).FullName);
           // The private overload runs inside the new domain through the Shuttle proxy; its return
@@ -849,6 +856,14 @@ namespace Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint
           return templateFullPath;
         }
       }
+    }
+
+    /// <summary>
+    /// Kept apart because Mono lacks AddHostEvidence and refuses any method that calls it.
+    /// </summary>
+    private static void AddMyComputerZone(Evidence evidence)
+    {
+      evidence.AddHostEvidence(new Zone(SecurityZone.MyComputer));
     }
 
     [SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope")]
