@@ -6,6 +6,7 @@ using System.Xml;
 
 namespace Tallatix.Garmevo.Qw2TaxmanUI
 {
+#if false // the second ISelectionDialog: ISelectionDialog.cs holds the one that is built
 	/// <summary>
 	/// Interface für Versionskompatibilität über ProgID
 	/// </summary>
@@ -70,7 +71,7 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 		}
 
 	}
-
+#endif
 
 	/// <summary>
 	/// Öffentliche Schnittstelle zur Selektionsverwaltung

@@ -491,9 +491,26 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 		}
 		#endregion
 
-		static void Main() 
+		/// <summary>
+		/// Qw2TaxmanUI input.xml [output.xml]: shows the dialog on the XML the tax program would hand to
+		/// SelectionDialog.Show, prints the status and writes the resulting XML (to stdout without output.xml).
+		/// </summary>
+		[STAThread]
+		static int Main(string[] args) 
 		{
-			System.Windows.Forms.Application.Run(new SelectionForm());
+			if (args.Length == 0)
+			{
+				System.Windows.Forms.Application.Run(new SelectionForm());
+				return 0;
+			}
+			SelectionDialog dialog = new SelectionDialog();
+			int status = dialog.Show(File.ReadAllText(args[0]));
+			Console.WriteLine("Status=" + status);
+			if (status != 0 && args.Length > 1)
+				File.WriteAllText(args[1], dialog.Xml);
+			else if (status != 0)
+				Console.WriteLine(dialog.Xml);
+			return status;
 		}
 
 		#region Events

@@ -30,11 +30,11 @@ namespace Janus.Windows.GridEX
         public Color ForeColor { get; set; }
     }
 
-    public class GridEXColumn
+    public partial class GridEXColumn
     {
         internal DataGridViewColumn Inner;
 
-        public string Key { get; internal set; }
+        public string Key { get; set; }
 
         public bool Visible
         {
@@ -43,7 +43,7 @@ namespace Janus.Windows.GridEX
         }
     }
 
-    public class GridEXColumnCollection
+    public partial class GridEXColumnCollection
     {
         internal readonly List<GridEXColumn> Items = new List<GridEXColumn>();
 
@@ -53,12 +53,12 @@ namespace Janus.Windows.GridEX
         }
     }
 
-    public class GridEXTable
+    public partial class GridEXTable
     {
         public GridEXColumnCollection Columns { get; } = new GridEXColumnCollection();
     }
 
-    public class GridEXCell
+    public partial class GridEXCell
     {
         private readonly DataGridViewCell _cell;
 
@@ -76,6 +76,7 @@ namespace Janus.Windows.GridEX
         public object Value
         {
             get { return _cell.Value ?? DBNull.Value; }
+            set { _cell.Value = value; }
         }
     }
 
@@ -228,7 +229,7 @@ namespace Janus.Windows.GridEX
     public delegate void ColumnActionEventHandler(object sender, ColumnActionEventArgs e);
     public delegate void DrawGridAreaEventHandler(object sender, DrawGridAreaEventArgs e);
 
-    public class GridEX : DataGridView
+    public partial class GridEX : DataGridView
     {
         private readonly HashSet<object> _checked = new HashSet<object>();
         private GridEXLayout _layout;
