@@ -504,7 +504,17 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 				return 0;
 			}
 			SelectionDialog dialog = new SelectionDialog();
-			int status = dialog.Show(File.ReadAllText(args[0]));
+			int status;
+			try
+			{
+				status = dialog.Show(File.ReadAllText(args[0]));
+			}
+			catch (Exception ex)
+			{
+				// The tax program gets the error from COM; the dialog has written it to Tallatix.log.
+				Console.Error.WriteLine(ex.Message);
+				return -1;
+			}
 			Console.WriteLine("Status=" + status);
 			if (status != 0 && args.Length > 1)
 				File.WriteAllText(args[1], dialog.Xml);
