@@ -52,7 +52,10 @@ namespace DevExpress.XtraEditors.Repository
         public void EndInit()
         {
             _owner.MaxLength = MaxLength > 0 ? MaxLength : short.MaxValue;
-            Appearance.ApplyTo(_owner);
+            if (Appearance.Options.UseFont)
+            {
+                _owner.Font = Appearance.Font;
+            }
         }
     }
 }
