@@ -13,7 +13,7 @@ namespace Lannetra.Controls.ProgressIndicator
     using Lannetra.Controls.ProgressIndicator.Enums;
     using Lannetra.Controls.ProgressIndicator.Interfaces;
 
-    using Valvavel.Core.Diagnostics.Logging;
+    using Hmg.Core.Diagnostics.Logging;
 
     using Microsoft.WindowsAPICodePack.Taskbar;
     using Microsoft.Win32;
@@ -178,6 +178,14 @@ namespace Lannetra.Controls.ProgressIndicator
             // This must follow InitializeComponent because it touches the child controls. It also
             // creates the first worker.
             Reset();
+            // Subscribed once here, not in Reset, so each change of visibility sets the cursor once.
+            VisibleChanged += (sender, args) =>
+                {
+                    if (Visible)
+                    {
+                        SetCursor(Cursors.Default);
+                    }
+                };
 
             // Set after Reset, because ShowDialog accepts only this state.
             ProgressState = ProgressState.Initialized;
@@ -491,6 +499,13 @@ namespace Lannetra.Controls.ProgressIndicator
             // Unlike ShowDialog, this does not check the current state.
             _isLimitedFunctionality = false;
             ProgressState = ProgressState.Run;
+            // The hidden control gets its handle here, on the host's thread, so the polling worker
+            // marshals its updates to that thread; Mono, unlike .NET, does not marshal through the
+            // parent while the control has no handle of its own.
+            if (!IsHandleCreated)
+            {
+                CreateHandle();
+            }
             ShowInternal(parentFormHandle);
         }
 
@@ -765,7 +780,7 @@ namespace Lannetra.Controls.ProgressIndicator
 
             if (InvokeRequired)
             {
-                BeginInvoke((MethodInvoker)Show);
+                BeginInvoke((MethodInvoker)(() => ShowInternal(parentFormHandle)));
                 return;
             }
 
@@ -794,14 +809,6 @@ namespace Lannetra.Controls.ProgressIndicator
             CancelButtonVisible = false;
 
             InitializeWorker();
-
-            VisibleChanged += (sender, args) =>
-                {
-                    if (Visible)
-                    {
-                        SetCursor(Cursors.Default);
-                    }
-                };
         }
 
         /// <summary>
@@ -845,12 +852,18 @@ namespace Lannetra.Controls.ProgressIndicator
             {
                 if (_parentForm.InvokeRequired)
                 {
-                    _parentForm.Invoke((MethodInvoker) ShowPopup);
+                    // Posted, not waited for, so the polling thread goes on updating the popup
+                    // while its modal loop runs; the flag keeps a later pass from posting it twice.
+                    if (!_dialogShown)
+                    {
+                        _dialogShown = true;
+                        _parentForm.BeginInvoke((MethodInvoker) ShowPopup);
+                    }
                     return;
                 }
                 // ShowDialog runs on the parent's UI thread and blocks until the popup closes.
-                // While it waits, the polling thread stays blocked inside the Invoke above.
                 _form.ShowDialog(_parentForm);
+                _dialogShown = false;
                 return;
             }
             
@@ -1391,7 +1404,7 @@ namespace Lannetra.Controls.ProgressIndicator
                 RegistryKey key2 = regKey.OpenSubKey(Inprocserver32, true);
                 if (key2 != null)
                 {
-                    key2.DeleteSubKey(Codebase, false);
+                    key2.DeleteValue(Codebase, false);
                     key2.Close();
                 }
             }

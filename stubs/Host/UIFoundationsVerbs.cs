@@ -6,6 +6,8 @@ using System.Threading;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
 using Lannetra.Common.UI.ProgressBar;
+using Lannetra.Controls.ProgressIndicator;
+using Lannetra.Controls.ProgressIndicator.Enums;
 using Tallatix.Common.Exceptions;
 using Tallatix.Common.Exceptions.Presentation;
 using Tallatix.Common.HighDPI;
@@ -127,6 +129,60 @@ namespace Host
                 progress.Close();
             }
             Console.WriteLine("closed");
+            return 0;
+        }
+
+        /// <summary>
+        /// Host ProgressIndicator show|dialog|independent total [stop]: the indicator in a host window (Show), as its popup
+        /// (ShowDialog) or as an ownerless popup; the host's work processes one operation each 250 ms and closes the indicator
+        /// when done; Abbrechen/Stopp ends the work through OperationCanceled.
+        /// </summary>
+        public static int ProgressIndicator(string[] args)
+        {
+            int total = int.Parse(args[1]);
+            using (Form host = new Form { Text = "Host", Size = new Size(500, 300) })
+            using (ProgressIndicatorControl indicator = new ProgressIndicatorControl())
+            {
+                bool cancelled = false;
+                host.Controls.Add(indicator);
+                indicator.OperationCanceled += (s, e) => { cancelled = true; Console.WriteLine("OperationCanceled"); };
+                host.Shown += (s, e) =>
+                {
+                    indicator.Title = "Buchungen übertragen";
+                    indicator.ProgressText = "Buchungen werden übertragen";
+                    indicator.CancelButtonVisible = true;
+                    indicator.CancelButtonTextType = args.Length > 2 && args[2] == "stop" ? ButtonType.Stop : ButtonType.Cancel;
+                    indicator.TotalNumberOfOperations = total;
+                    if (args[0] == "show")
+                    {
+                        indicator.Show(host.Handle);
+                    }
+                    else if (args[0] == "dialog")
+                    {
+                        indicator.ShowDialog(host.Handle);
+                    }
+                    else
+                    {
+                        indicator.ShowDialogIndependent();
+                    }
+                    new Thread(() =>
+                    {
+                        for (int i = 1; i <= total && !cancelled; i++)
+                        {
+                            Thread.Sleep(250);
+                            indicator.ProcessedNumberOfOperations = i;
+                        }
+                        if (!cancelled)
+                        {
+                            Console.WriteLine("done: " + total + " operations");
+                            indicator.Close();
+                        }
+                        Console.WriteLine("state " + indicator.ProgressState);
+                        host.BeginInvoke((MethodInvoker)host.Close);
+                    }).Start();
+                };
+                Application.Run(host);
+            }
             return 0;
         }
     }
