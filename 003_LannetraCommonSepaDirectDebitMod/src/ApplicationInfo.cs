@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Tallatix.BusinessComponents.Administration.Objects;
 using Tallatix.BusinessComponents.Core.Objects;
