@@ -307,6 +307,7 @@ namespace Tallatix.Common.UI.ABCControl
             {
                 // The value is stored before any check. A disabled button or a null slot resets it
                 // to -1, and then no button state changes and no event is raised.
+                int previousItem = this._selectedItem;
                 this._selectedItem = value;
                 if (this.mainPanel.Count > value)
                 {
@@ -321,9 +322,10 @@ namespace Tallatix.Common.UI.ABCControl
                         }
 
                         // A cancelled change returns before any button is touched, so the pressed
-                        // button on screen stays as it was.
+                        // button on screen and the selected index stay as they were.
                         if (this.OnSelectionChanging(selectorButton.Item))
                         {
+                            this._selectedItem = previousItem;
                             return;
                         }
 
