@@ -1,4 +1,4 @@
-using Valvavel.Core.Components.Fragments.Config;
+using Hmg.Core.Components.Fragments.Config;
 
 namespace Lannetra.Common.Sepa.GenerationWizard
 {

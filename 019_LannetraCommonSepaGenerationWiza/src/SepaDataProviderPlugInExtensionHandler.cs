@@ -1,5 +1,5 @@
-using Valvavel.Core.Components.Fragments;
-using Valvavel.Core.Components.Fragments.Config;
+using Hmg.Core.Components.Fragments;
+using Hmg.Core.Components.Fragments.Config;
 
 namespace Lannetra.Common.Sepa.GenerationWizard
 {

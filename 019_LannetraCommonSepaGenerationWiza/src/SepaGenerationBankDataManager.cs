@@ -59,6 +59,8 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         private EnumerableBankList _bankListIbanBicUnclearResults = null;
         // {09CC06FE-43D3-44e7-A4C3-BFF6B8EC1D55}
         private EnumerableBankList _bankListIbanBicCorrectedResult = null;
+        // the converter's values for the corrected items
+        private Dictionary<IBankItem, IBACIbanKonverterResponse> _correctedIbanBic = new Dictionary<IBankItem, IBACIbanKonverterResponse>();
 
         // {E5B7F1C3-9411-4982-8BBF-5A564FB9B0F6}
         private EnumerableBankList _bankListGeneratedAndSavedData = null;
@@ -245,6 +247,15 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         }
 
         /// <summary>
+        /// Liefert die vom Konverter gelieferte IBAN/BIC zu einem BankItem mit korrigierter Kombination (sonst null).
+        /// </summary>
+        public IBACIbanKonverterResponse GetCorrectedIbanBic(IBankItem bankItem)
+        {
+            IBACIbanKonverterResponse response;
+            return _correctedIbanBic.TryGetValue(bankItem, out response) ? response : null;
+        }
+
+        /// <summary>
         /// Liefert die Anzahl aller bank-relevanten Objekte.
         /// </summary>
         public int BankItemTotalCount { get; private set; }
@@ -326,6 +337,19 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             // The saved and not-saved lists are dropped here and rebuilt lazily on the next read
             // of those properties, so they reflect the MarkedForSaving state after the save.
             ResetSavedAndNotSavedLists();
+
+            // Zur Übernahme markierte Korrekturen erhalten die IBAN/BIC des Konverters.
+            foreach (IBankItem bankItem in _bankListIbanBicCorrectedResult)
+            {
+                IBACIbanKonverterResponse response = GetCorrectedIbanBic(bankItem);
+                if (bankItem.MarkedForSaving && response != null && response.Success)
+                {
+                    if (!String.IsNullOrWhiteSpace(response.Iban))
+                        bankItem.Iban = response.Iban;
+                    if (!String.IsNullOrWhiteSpace(response.Bic))
+                        bankItem.Bic = response.Bic;
+                }
+            }
 
             int currentSequenceNumber = 0;
             foreach (ILannetraCommonSepaDataProvider dataProvider in _dataProviderDictionary.Keys)
@@ -461,6 +485,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             _bankListIbanBicClearResults = new EnumerableBankList();
             _bankListIbanBicUnclearResults = new EnumerableBankList();
             _bankListIbanBicCorrectedResult = new EnumerableBankList();
+            _correctedIbanBic.Clear();
 
             int currentNumber = 0;
             int progressStepCounter = 0;
@@ -472,7 +497,8 @@ namespace Lannetra.Common.Sepa.GenerationWizard
                 {
                     IBankItem bankItem = bankList.Item(i);
 
-                    switch (GenerateIbanBic(converter, bankItem))
+                    IBACIbanKonverterResponse response;
+                    switch (GenerateIbanBic(converter, bankItem, out response))
                     {
                         case IbanBicGenerationResult.AlreadyExists:
                             _bankListIbanBicExistingData.Add(bankItem); break;
@@ -485,6 +511,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
                             //damit im Nachhinein nicht für ungleichwertige Kombinatione Rechnungen erzeugt werden beim Speichern.
                             _bankListIbanBicExistingData.Add(bankItem);
                             _bankListIbanBicCorrectedResult.Add(bankItem);
+                            _correctedIbanBic[bankItem] = response;
                             break;
 
                         // Unclear and any unexpected result, including None, fall into the unclear
@@ -521,8 +548,9 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         }
 
         // IBAN/BIC in BankItem generieren oder zurückführen
-        private static IbanBicGenerationResult GenerateIbanBic(IBACIbanKonverter converter, IBankItem bankItem)
+        private static IbanBicGenerationResult GenerateIbanBic(IBACIbanKonverter converter, IBankItem bankItem, out IBACIbanKonverterResponse response)
         {
+            response = null;
             if (converter == null)
                 throw new ArgumentNullException("converter");
 
@@ -544,6 +572,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             // The third argument is passed as null; only bank code and account number decide the
             // response.
             IBACIbanKonverterResponse resp = converter.RetrieveIbanAndBic(bankCode, accountNumber, null);
+            response = resp;
             // If the converter fails but the item already holds both IBAN and BIC, it is reported
             // as Corrected, so the caller puts it in both the existing and the corrected groups
             // without the values being changed.
@@ -708,11 +737,11 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             List<ILannetraCommonSepaDataProvider> dataProviderList = new List<ILannetraCommonSepaDataProvider>();
 
             Tallatix.BusinessComponents.Core.Objects.SessionInstance sessInst = Tallatix.BusinessComponents.Core.Objects.SessionInstance.Instance;
-            Valvavel.Core.Components.IKernel kernel = sessInst.Kernel;
-            Valvavel.Core.Components.Fragments.IRegistry registry = kernel[typeof(Valvavel.Core.Components.Fragments.IRegistry)] as Valvavel.Core.Components.Fragments.IRegistry;
+            Hmg.Core.Components.IKernel kernel = sessInst.Kernel;
+            Hmg.Core.Components.Fragments.IRegistry registry = kernel[typeof(Hmg.Core.Components.Fragments.IRegistry)] as Hmg.Core.Components.Fragments.IRegistry;
             if (registry != null)
             {
-                Valvavel.Core.Components.Fragments.Config.ExtensionPoint plugInPoint = registry.GetExtensionPoint("Lannetra.Common.Sepa.DataProviderPlugIn");
+                Hmg.Core.Components.Fragments.Config.ExtensionPoint plugInPoint = registry.GetExtensionPoint("Lannetra.Common.Sepa.DataProviderPlugIn");
                 if (plugInPoint != null)
                 {
                     foreach (SepaDataProviderPlugInExtension plugInExt in plugInPoint.Extenders)

@@ -407,6 +407,15 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
         htmlData = TransformXmlPrintData(xmlData, includeDetails);
       }
 
+      // Mono has no WebBrowser: the page is written to the temp folder and opened with the
+      // desktop's opener.
+      if (Type.GetType("Mono.Runtime") != null) {
+        string htmlFile = Path.Combine(Path.GetTempPath(), Path.ChangeExtension(_printStyleSheetFileName, "html"));
+        File.WriteAllText(htmlFile, htmlData, Encoding.UTF8);
+        System.Diagnostics.Process.Start(htmlFile);
+        return;
+      }
+
       // Setting DocumentText loads asynchronously; paths are fixed up and the preview opens in
       // OnWebBrowserDocumentCompleted.
       Browser.DocumentText = htmlData;

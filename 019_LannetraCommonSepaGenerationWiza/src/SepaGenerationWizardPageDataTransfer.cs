@@ -79,7 +79,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             // balanced or a second visit would attach the handler twice and build the result
             // twice.
             WizardForm.SepaBankDataManager.SavingDataProviderChanged += OnDataProviderChanged;
-            base.OnEnter(e);
+            base.OnSetActive(e);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         protected override void OnValidatingPage(CancelEventArgs e)
         {
             WizardForm.SepaBankDataManager.SavingDataProviderChanged -= OnDataProviderChanged;
-            base.OnLeave(e);
+            base.OnValidatingPage(e);
         }
 
         /// <summary>

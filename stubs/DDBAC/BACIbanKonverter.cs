@@ -56,7 +56,7 @@ namespace DDBAC.Net.IbanKonverter
 
             response.Success = true;
             response.Iban = "DE" + checkDigits.ToString("00", CultureInfo.InvariantCulture) + bban;
-            response.Bic = bic;
+            response.Bic = bic ?? string.Empty;
             return response;
         }
 
