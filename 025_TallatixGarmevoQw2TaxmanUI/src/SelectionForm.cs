@@ -158,7 +158,8 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 			// 
 			this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.btnOK.BackColor = System.Drawing.SystemColors.Control;
-			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+			// No DialogResult on the button: Mono closes a modal form as soon as a button's DialogResult
+			// is set, before Click can refuse; btnOK_Click sets the form's result itself.
 			this.btnOK.Font = new System.Drawing.Font("Tahoma", 8.25F);
 			this.btnOK.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.btnOK.Location = new System.Drawing.Point(504, 396);
@@ -750,8 +751,7 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 		{
 			try 
 			{
-				// OK is refused when nothing is ticked. DialogResult.None keeps the form open even
-				// though btnOK closes it with OK by default.
+				// OK is refused when nothing is ticked, and DialogResult.None keeps the form open.
 				if ((gridEX1.RecordCount == 0) || (_Selections.Count == 0 ))
 				{
 					ResourceManager myRes = new System.Resources.ResourceManager("Tallatix.Garmevo.Qw2TaxmanUI.Properties.Resources", typeof(Tallatix.Garmevo.Qw2TaxmanUI.Properties.Resources).Assembly);
@@ -763,6 +763,7 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 					StoreSelectedData();
 					StoreSettings();
 					_Status = STATE_OPENED;
+					this.DialogResult = DialogResult.OK;
 				}
 			}
 			catch (Exception ex) 
