@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.InteropServices;
 
 public class CDUnZipNET : IDisposable
 {
@@ -35,6 +36,9 @@ public class CDUnZipNET : IDisposable
     public bool MinorStatusFlag { get; set; }
     public UNZIPSUBOPTION UnzipSubOptions { get; set; }
     public UNZIPRESPONSE ErrorCode { get; private set; }
+
+    [DllImport("libc", SetLastError = true)]
+    private static extern int chmod(string path, uint mode);
 
     public event OnUnZipMajorStatus UnZipMajorStatus;
     public event OnUnZipMinorStatus UnZipMinorStatus;
@@ -79,6 +83,10 @@ public class CDUnZipNET : IDisposable
                     if (MinorStatusFlag && UnZipMinorStatus != null)
                         UnZipMinorStatus(entry.FullName, 0, ref cancel);
                     entry.ExtractToFile(target, true);
+                    // Unix: keep the entry's permission bits, as unzip does, so an unpacked setup script can run.
+                    int mode = (entry.ExternalAttributes >> 16) & 0xFFF;
+                    if (mode != 0 && Environment.OSVersion.Platform == PlatformID.Unix)
+                        chmod(target.Replace('\\', '/'), (uint)mode);
                     if (MajorStatusFlag && UnZipMajorStatus != null)
                         UnZipMajorStatus(entry.FullName, (i + 1) * 100 / count, ref cancel);
                     if (cancel != 0)

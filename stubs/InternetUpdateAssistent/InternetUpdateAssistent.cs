@@ -11,8 +11,9 @@
 //   RegSubPath optional sub path (below regBase) of the key whose value "reg" names the registration INI
 // Catalogue (LDC, INI): every section but [Header] with a File key is an update package:
 //   File, FileURL (default RedirURL of the LDC's header + File), Name, InfoText, Size, InfoFile, DateVer,
-//   Version, CheckFile: a file whose first line holds the installed version; the package is
-//   installable while that file is missing or holds a lower version than Version.
+//   Version, CheckFile: a file whose first line holds the installed version ("/rHKLM\Key\Value;file": below the
+//   folder a registry value names); the package is installable while that file is missing or holds a lower
+//   version than Version.
 // News: GetNews reads <feed dir>\<prodId>.feed and returns the RSS that its LxFeed entries were downloaded to.
 using System;
 using System.Collections.Generic;
@@ -143,7 +144,7 @@ namespace Tallatix.InternetUpdate.BL
 
         private static bool IsInstallable(Dictionary<string, string> section)
         {
-            string checkFile = Get(section, "CheckFile");
+            string checkFile = ResolvePath(Get(section, "CheckFile"));
             Version wanted;
             if (string.IsNullOrEmpty(checkFile) || !Version.TryParse(Get(section, "Version"), out wanted))
                 return true;
@@ -152,6 +153,20 @@ namespace Tallatix.InternetUpdate.BL
             string[] lines = File.ReadAllLines(checkFile);
             Version installed;
             return lines.Length == 0 || !Version.TryParse(lines[0].Trim(), out installed) || installed < wanted;
+        }
+
+        /// <summary>
+        /// A path, or "/rHKLM\Key\Value;file": the file below the folder the registry value names.
+        /// </summary>
+        private static string ResolvePath(string path)
+        {
+            if (!path.StartsWith("/r", StringComparison.Ordinal))
+                return path;
+            var parts = path.Substring(2).Split(';');
+            string dir = RegString(parts[0]);
+            if (string.IsNullOrEmpty(dir))
+                return "";
+            return parts.Length > 1 ? Path.Combine(dir, parts[1]) : dir;
         }
 
         private static string RegString(string hklmPath)

@@ -367,16 +367,24 @@ namespace Hmg.InstallationService.Client
         public void InstallUpdates(IEnumerable<Guid> updateIds)
         {
             var ids = updateIds.ToList();
+            File.WriteAllText(LockFile, Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture));
             new Thread(() =>
             {
-                foreach (var id in ids)
-                    Install(id);
+                try
+                {
+                    foreach (var id in ids)
+                        Install(id);
+                }
+                finally
+                {
+                    File.Delete(LockFile);
+                }
             }) { IsBackground = true }.Start();
         }
 
         public void InstallUpdate(Guid updateId)
         {
-            new Thread(() => Install(updateId)) { IsBackground = true }.Start();
+            InstallUpdates(new[] { updateId });
         }
 
         private void Install(Guid updateId)
@@ -394,7 +402,6 @@ namespace Hmg.InstallationService.Client
                 return;
             }
 
-            File.WriteAllText(LockFile, Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture));
             try
             {
                 InstallationProgress?.Invoke(this, new InstallationProgressEventArgs(update, 0, 2, "Setup " + update.File));
@@ -426,19 +433,17 @@ namespace Hmg.InstallationService.Client
                 Log("Install {0} failed: {1}", update.Name, ex.Message);
                 InstallationFailed?.Invoke(this, new InstallationCompleteEventArgs(update, ActionResult.Failed, ex));
             }
-            finally
-            {
-                File.Delete(LockFile);
-            }
         }
 
         private static int RunSetup(Update update)
         {
             string setup = Path.Combine(update.Folder, update.File);
+            if (Path.DirectorySeparatorChar == '/')
+                setup = setup.Replace('\\', '/');
             bool script = setup.EndsWith(".sh", StringComparison.OrdinalIgnoreCase);
             var start = new ProcessStartInfo(script ? "/bin/sh" : setup, script ? "\"" + setup + "\" " + update.InstallParameter : update.InstallParameter)
             {
-                WorkingDirectory = update.Folder,
+                WorkingDirectory = Path.GetDirectoryName(setup),
                 UseShellExecute = false
             };
             using (var process = Process.Start(start))

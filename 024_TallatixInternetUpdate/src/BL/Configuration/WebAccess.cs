@@ -137,7 +137,8 @@ namespace Tallatix.InternetUpdate.BL.Configuration
             {
                 // When called while handling a message sent from another thread, creating a COM
                 // object could deadlock. An empty description is returned instead.
-                if (InSendMessage()) // called while processing a sent message
+                // user32 does not exist under Mono, where no sent message can be in progress.
+                if (Type.GetType("Mono.Runtime") == null && InSendMessage()) // called while processing a sent message
                 {
                     return connectionText;
                 }
