@@ -33,7 +33,7 @@ namespace Lannetra.Common.Sepa.DirectDebit
         /// One logger shared by all calls; every catch block writes the exception message and stack
         /// trace here before anything is shown to the user.
         /// </summary>
-        private static readonly Valvavel.Core.Diagnostics.Logging.Logger Log = Valvavel.Core.Diagnostics.Logging.LogManager.GetCurrentClassLogger();
+        private static readonly Hmg.Core.Diagnostics.Logging.Logger Log = Hmg.Core.Diagnostics.Logging.LogManager.GetCurrentClassLogger();
         #endregion
 
         #region Public methods
@@ -375,11 +375,11 @@ namespace Lannetra.Common.Sepa.DirectDebit
                         case MandateSepaType.B2B:
                             b2bTemplates.Add(dataSource);
                             break;
-                        case MandateSepaType.Core:
+                        case MandateSepaType.Cor1:
                             coreTemplates.Add(dataSource);
                             break;
                         default:
-                            // Only B2B and Core are supported; any other type stops the export.
+                            // Only B2B and Cor1 are supported; any other type stops the export.
                             throw new InvalidOperationException("Export for this mandate type is not implemented");
                     }
                 }
@@ -387,21 +387,27 @@ namespace Lannetra.Common.Sepa.DirectDebit
                 //export when there are items found
                 if (b2bTemplates.Count > 0)
                 {
-                    string outputDocument = Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint.Exporter.ExportToWordLetterSingleTemplate(b2bTemplates[0], DocumentTemplate.B2B, outputPath, applicationShortName);
+                    string outputDocument = Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint.Exporter.ExportToWordLetterSingleTemplate(b2bTemplates[0], DocumentTemplate.B2BExternal, outputPath, applicationShortName);
                     if (!String.IsNullOrEmpty(outputDocument))
                     {
                         // Opening the document by shell association throws a Win32Exception when
                         // no program is registered for it.
-                        Process.Start(outputDocument);
+                        if (Type.GetType("Mono.Runtime") != null)
+                            DesktopOpener.Open(outputDocument);
+                        else
+                            Process.Start(outputDocument);
                     }
                 }
 
                 if (coreTemplates.Count > 0)
                 {
-                    string outputDocument = Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint.Exporter.ExportToWordLetterSingleTemplate(coreTemplates[0], DocumentTemplate.Core, outputPath, applicationShortName);
+                    string outputDocument = Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint.Exporter.ExportToWordLetterSingleTemplate(coreTemplates[0], DocumentTemplate.BasicExternal, outputPath, applicationShortName);
                     if (!String.IsNullOrEmpty(outputDocument))
                     {
-                        Process.Start(outputDocument);
+                        if (Type.GetType("Mono.Runtime") != null)
+                            DesktopOpener.Open(outputDocument);
+                        else
+                            Process.Start(outputDocument);
                     }
                 }
             }
@@ -419,7 +425,9 @@ namespace Lannetra.Common.Sepa.DirectDebit
                     {
                         form.ShowDialog();
                     }
-                    Process.Start("explorer.exe", outputFolder);
+                    // Under Mono this point means the desktop has no opener; the message box names the folder.
+                    if (Type.GetType("Mono.Runtime") == null)
+                        Process.Start("explorer.exe", outputFolder);
                     return;
                 }
                 else

@@ -21,7 +21,7 @@ using Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint;
 using Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI;
 using Lannetra.Common.Sepa.DirectDebit.View.MandateAdminViewModel;
 using Lannetra.Common.Sepa.DirectDebit.View.MessageBoxes;
-using Valvavel.Core.Diagnostics.Logging;
+using Hmg.Core.Diagnostics.Logging;
 using Tallatix.Common.Exceptions.Presentation;
 
 namespace Lannetra.Common.Sepa.DirectDebit.View
@@ -193,16 +193,17 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
                   bool continueExport;
 					   switch (documentTemplate)
 					   {
-						   case DocumentTemplate.MandateFillFormA4:
-						   case DocumentTemplate.MandateFillFormA5GiroATLU:
-						   case DocumentTemplate.MandatePrintForm:
+						   case DocumentTemplate.Basic1Internal:
+						   case DocumentTemplate.Basic2Internal:
+						   case DocumentTemplate.B2BInternal:
 
 							   // On OK the dialog writes Interval, Amount and ConversionDate into
 							   // every data source before export. Cancel ends the export with
 							   // false.
 							   continueExport = ShowPrintDialog(documentTemplate, templateDataSources) == DialogResult.OK;
 							   break;
-						   case DocumentTemplate.Letter:
+						   case DocumentTemplate.BasicExternal:
+						   case DocumentTemplate.B2BExternal:
 							   continueExport = true;
 							   break;
 						   default:
@@ -216,7 +217,10 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
 						   // the result stays false.
 						   if (!string.IsNullOrEmpty(fullPath))
 						   {
-							   Process.Start(fullPath);
+							   if (Type.GetType("Mono.Runtime") != null)
+								   DesktopOpener.Open(fullPath);
+							   else
+								   Process.Start(fullPath);
 							   result = true;
 						   }
 					   }
@@ -237,7 +241,9 @@ StackTrace: {1}", winException.Message, winException.StackTrace);
 					   {
 						   messageBox.ShowDialog();
 					   }
-					   Process.Start("explorer.exe", Exporter.DefaultOutputFolder);
+					   // Under Mono this point means the desktop has no opener; the message box names the folder.
+					   if (Type.GetType("Mono.Runtime") == null)
+						   Process.Start("explorer.exe", Exporter.DefaultOutputFolder);
 				   }
 			   }
 			   catch (Exception ex)
@@ -423,12 +429,12 @@ StackTrace: {1}", ex.Message, ex.StackTrace);
 				   printDialogViewModel = new PrintDialogViewModel(documentTemplate); //not implemented using (...)
 				   switch (documentTemplate)
 				   {
-					   case DocumentTemplate.MandateFillFormA4:
-					   case DocumentTemplate.MandateFillFormA5GiroATLU:
+					   case DocumentTemplate.Basic1Internal:
+					   case DocumentTemplate.Basic2Internal:
 						   printDialog1 = new PrintDialog1(printDialogViewModel);
 						   dialogResult = printDialog1.ShowDialog();
 						   break;
-					   case DocumentTemplate.MandatePrintForm:
+					   case DocumentTemplate.B2BInternal:
 						   printDialog2 = new PrintDialog2(printDialogViewModel);
 						   dialogResult = printDialog2.ShowDialog();
 						   break;

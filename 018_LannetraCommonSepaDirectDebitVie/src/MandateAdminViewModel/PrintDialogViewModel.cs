@@ -284,15 +284,15 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminViewModel
         {
             switch (this._documentTemplate)
             {
-                case DocumentTemplate.Basic1:
+                case DocumentTemplate.Basic1Internal:
                     this.Message = Resources.PrintDialogViewModel_Message_Basic1Internal;
                     break;
 
-                case DocumentTemplate.Basic2:
+                case DocumentTemplate.Basic2Internal:
                     this.Message = Resources.PrintDialogViewModel_Message_Basic2Internal;
                     break;
 
-                case DocumentTemplate.B2B:
+                case DocumentTemplate.B2BInternal:
                     this.Message = Resources.PrintDialogViewModel_Message_B2BInternal;
                     break;
 

@@ -275,7 +275,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
 
         public void ExportToWordTemplate1()
         {
-            this.OpenXmlExportToWord(DocumentTemplate.DDMandateletter);
+            this.OpenXmlExportToWord(DocumentTemplate.BasicExternal);
         }
 
         public void LoadData()

@@ -243,7 +243,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
 
             var templateDataSources = CreateTemplateDataSources(contactItemList, mandateItemList, WizardRepository.CreditorIdentifier);
             // Rows are only marked as printed when the export reports success.
-            var success = ExportToWord(DocumentTemplate.MandateB2B, templateDataSources, WizardRepository.BusinessLogic.ApplicationShortName);
+            var success = ExportToWord(DocumentTemplate.B2BExternal, templateDataSources, WizardRepository.BusinessLogic.ApplicationShortName);
 
             if (success)
             {

@@ -156,12 +156,12 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
 
         public void ExportToWordTemplate1()
         {
-            OpenXmlExportToWord(DocumentTemplate.InfoLetterTemplate1);
+            OpenXmlExportToWord(DocumentTemplate.Basic1Internal);
         }
 
         public void ExportToWordTemplate2()
         {
-            OpenXmlExportToWord(DocumentTemplate.InfoLetterTemplate2);
+            OpenXmlExportToWord(DocumentTemplate.Basic2Internal);
         }
 
         /// <summary>
@@ -296,10 +296,10 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
                         // template throws.
                         switch (documentTemplate)
                         {
-                            case DocumentTemplate.InfoLetterTemplate1:                            
+                            case DocumentTemplate.Basic1Internal:                            
                                 item.PrintStatus = "Infobrief I gedruckt";
                                 break;
-                            case DocumentTemplate.InfoLetterTemplate2:
+                            case DocumentTemplate.Basic2Internal:
                                 item.PrintStatus = "Infobrief II gedruckt";
                                 break;
                             default:

@@ -165,7 +165,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
                     // Dictionary.Add throws if two contacts share the same Id.
                     _contactList.Add(contacts.Item(i).Id, contacts.Item(i));
                     var mandates = mandateList.Where(
-                                    mandateItem => mandateItem.ContactId == contacts.Item(i).Id && (mandateItem.State == MandateState.Active || mandateItem.State == MandateState.New));
+                                    mandateItem => mandateItem.ContactId == contacts.Item(i).Id && (mandateItem.State == MandateState.VALID || mandateItem.State == MandateState.ToBeIssued));
                     foreach (var mandateItem in mandates)
                     {
                         _mandateList.Add(mandateItem);

@@ -374,6 +374,27 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardUI
         {
             using (new WaitCursor())
             {
+                // Mono's WebBrowser can neither load nor print: the list goes to a file that the
+                // desktop's browser opens.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    string fileName = Path.Combine(ViewModel.DefaultOutputFolder, "SEPA-Mandate.html");
+                    File.WriteAllText(fileName, ViewModel.ToHtmlForPrint(itemsCollection));
+                    try
+                    {
+                        DesktopOpener.Open(fileName);
+                    }
+                    catch (Win32Exception)
+                    {
+                        using (var messageBox = new MessageBoxes.MessageBoxFileInfo(ViewModel.DefaultOutputFolder))
+                        {
+                            messageBox.ShowDialog(this);
+                        }
+                    }
+
+                    return;
+                }
+
                 // Printing finishes in OnWebBrowserDocumentCompleted, because the document loads
                 // asynchronously after DocumentText is set.
                 Browser.DocumentText = ViewModel.ToHtmlForPrint(itemsCollection);

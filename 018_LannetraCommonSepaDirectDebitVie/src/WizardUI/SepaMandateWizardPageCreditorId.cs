@@ -36,6 +36,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardUI
             InitializeComponent();
 
             this.ViewModel = viewModel;
+            BindingSupport.Attach(this, this.bindingSource, new ErrorProvider(this.components));
         }
 
         /// <summary>

@@ -67,9 +67,9 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
                 // MandateList. The next line then skips that contact, so a missing mandate never
                 // throws here.
                 WizardRepository.MandateList.TryGetValue(contactItem.Value.Id, out mandateItem);
-                // Rows are built only for contacts that have a mandate whose Type is not
+                // Rows are built only for contacts that have a mandate whose Type is
                 // MandateSepaType.B2B.
-                if (mandateItem == null || mandateItem.Type == MandateSepaType.B2B) continue;
+                if (mandateItem == null || mandateItem.Type != MandateSepaType.B2B) continue;
 
                 var item = new GridDataItem
                 {
@@ -297,7 +297,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
             var templateData = CreateTemplateDataSources(printContact, printObject, WizardRepository.CreditorIdentifier);
 
             var result = ExportToWord(
-                DocumentTemplate.B2BSchemaTemplate3,
+                DocumentTemplate.B2BInternal,
                 templateData,
                 WizardRepository.BusinessLogic.ApplicationShortName);
 

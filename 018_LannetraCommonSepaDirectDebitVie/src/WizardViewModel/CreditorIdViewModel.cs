@@ -185,7 +185,10 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
         public void OpenWebBrowser()
         {
             // Opens the resource URL with the shell's default handler.
-            Process.Start(Resources.URLBundesbank);
+            if (System.Type.GetType("Mono.Runtime") != null)
+                DesktopOpener.Open(Resources.URLBundesbank);
+            else
+                Process.Start(Resources.URLBundesbank);
         }
         #endregion
         #region public methods

@@ -67,8 +67,8 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
                 // line skips that contact.
                 WizardRepository.MandateList.TryGetValue(contactItem.Value.Id, out mandateItem);
                 // Rows are built only for contacts that have a mandate whose Type is not
-                // MandateSepaType.CoreType1.
-                if (mandateItem == null || mandateItem.Type == MandateSepaType.CoreType1) continue;
+                // MandateSepaType.B2B.
+                if (mandateItem == null || mandateItem.Type == MandateSepaType.B2B) continue;
 
                 var item = new GridDataItem
                 {
@@ -143,10 +143,10 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
                         // template throws here, after the document has already been exported.
                         switch (documentTemplate)
                         {
-                            case DocumentTemplate.InfoLetterTemplate1:
+                            case DocumentTemplate.Basic1Internal:
                                 item.PrintStatus = "Infobrief I gedruckt";
                                 break;
-                            case DocumentTemplate.InfoLetterTemplate2:
+                            case DocumentTemplate.Basic2Internal:
                                 item.PrintStatus = "Infobrief II gedruckt";
                                 break;
                             default:
@@ -325,7 +325,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
         /// </summary>
         public void ExportToWordTemplate1()
         {
-            OpenXmlExportToWord(DocumentTemplate.InfoLetterTemplate1);
+            OpenXmlExportToWord(DocumentTemplate.Basic1Internal);
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
         /// </summary>
         public void ExportToWordTemplate2()
         {
-            OpenXmlExportToWord(DocumentTemplate.InfoLetterTemplate2);
+            OpenXmlExportToWord(DocumentTemplate.Basic2Internal);
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
         }
 
         /// <summary>
-        /// Proposes one new COR mandate per qualifying contact, keyed by contact id. The mandates
+        /// Proposes one new Cor1 mandate per qualifying contact, keyed by contact id. The mandates
         /// already stored are passed to the number suggestion.
         /// </summary>
         private IDictionary<int, IMandateItem> GenerateMandates()
@@ -183,12 +183,12 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.WizardViewModel
                 {
                     var mandateItem = new MandateItem
                     {
-                        ItemEditState = ItemEditState.Add,
+                        ItemEditState = ItemEditState.ADD,
                         CanDelete = true,
                         Number = MandateBusinessRules.SuggestMandateNumber(contact.Value, mandateList),
                         ContactId = contact.Value.Id,
-                        Type = MandateSepaType.COR,
-                        State = MandateState.Entered,
+                        Type = MandateSepaType.Cor1,
+                        State = MandateState.ToBeIssued,
                         Recurrent = 1,
                         Created = DateTime.Now.Date,
                         ValidUntil = DateTime.Now.AddMonths(36).Date,
