@@ -304,13 +304,21 @@ namespace Lannetra.ServiceModel.Runtime
                     {
                         _keepAliveTimer.Dispose();
                     }
-                    try
-                    {
-                        Close();
-                    }
-                    catch
+                    // Mono's net.tcp duplex channel waits out a minute on Close: there it is aborted.
+                    if (Type.GetType("Mono.Runtime") != null)
                     {
                         Abort();
+                    }
+                    else
+                    {
+                        try
+                        {
+                            Close();
+                        }
+                        catch
+                        {
+                            Abort();
+                        }
                     }
                 }
                 _disposed = true;
