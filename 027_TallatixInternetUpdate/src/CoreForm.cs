@@ -16,7 +16,7 @@ using Tallatix.InternetUpdate.BL.INet;
 using Tallatix.InternetUpdate.BL.Marketing;
 using Tallatix.InternetUpdate.BL.NativeMethods;
 using Tallatix.InternetUpdate.Communication;
-using Tallatix.InternetUpdate.Properties;
+using Tallatix.InternetUpdate.BL.Properties;
 using Tallatix.InternetUpdate.UI;
 using Tallatix.Lisa.Interfaces;
 
@@ -176,7 +176,7 @@ namespace Tallatix.InternetUpdate
 
         private void _inetStateChecker_ConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
         {
-            if (e.ConnectionState == eConnectionState.connected)
+            if (e.ConnectionState == eConnectionState.ServerStatusOK)
             {
                 if (_updateModeHandler != null)
                 {
@@ -354,7 +354,7 @@ namespace Tallatix.InternetUpdate
                                 ShowPage(MainForm.Page.StartCenterSearchNow);
                                 break;
                             case "/autoinstall":
-                                ConfigManager.Instance.UpdateMode = UpdateMode.AUTOMATIC;
+                                ConfigManager.Instance.UpdateMode = UpdateMode.AutomaticInstall;
                                 break;
                             default:
                                 break;
@@ -437,7 +437,7 @@ namespace Tallatix.InternetUpdate
                 {
                     // Open, running, failed and downloaded items all count as pending. Any such
                     // item, or a pending restart, switches the icon to exclamation mode.
-                    int count = _downloadManager.GetDownloadItemCount(DOWNLOAD_ITEM_STATE.OPEN | DOWNLOAD_ITEM_STATE.RUNNING | DOWNLOAD_ITEM_STATE.ERROR | DOWNLOAD_ITEM_STATE.DOWNLOADED);
+                    int count = _downloadManager.GetDownloadItemCount(DOWNLOAD_ITEM_STATE.STATE_AVAILABLE | DOWNLOAD_ITEM_STATE.STATE_DOWNLOADING | DOWNLOAD_ITEM_STATE.STATE_DOWNLOAD_ERROR | DOWNLOAD_ITEM_STATE.STATE_INSTALL_ERROR | DOWNLOAD_ITEM_STATE.STATE_DOWNLOADED);
                     logger.Info("UpdateExclamationMode: GetDownloadItemCount returns: " + count);
                     try
                     {

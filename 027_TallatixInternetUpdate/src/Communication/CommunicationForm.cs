@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Hmg.Core.Diagnostics.Logging;
-using Tallatix.InternetUpdate.Properties;
+using Tallatix.InternetUpdate.BL.Properties;
 
 namespace Tallatix.InternetUpdate.Communication
 {
