@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.XtraEditors.LabelControl (with DevExpress.Utils.WordWrap, TextOptions, AppearanceOptions and
 // DevExpress.XtraEditors.LabelAutoSizeMode): a WinForms Label that takes font, back colour and vertical alignment from
-// its appearance where the options say so; with AllowHtmlString the tags are left out of the shown text.
+// its appearance where the options say so; with AllowHtmlString the tags are left out of the text (Label paints Text).
 using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -73,7 +73,7 @@ namespace DevExpress.XtraEditors
 
         public override string Text
         {
-            get { return _text; }
+            get { return base.Text; }
             set
             {
                 _text = value;
