@@ -92,7 +92,11 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
 
       // Initialize sets button text and visibility, so it runs before InitializeComponent and
       // InitializePages.
-      WizardForm.RegisterControl((IWin32Window)this, GetType().ToString());
+      // Under Mono a window handle made this early leaves the pages added later outside the
+      // form's window, so there the form registers once it is shown.
+      if (Type.GetType("Mono.Runtime") == null) {
+        WizardForm.RegisterControl((IWin32Window)this, GetType().ToString());
+      }
       _applicationShortName = applicationShortName;
       _context = context;
       _disposed = false;
@@ -185,6 +189,10 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
     }
 
     private void SepaGenerationWizardForm_Shown(object sender, EventArgs e) {
+      if (Type.GetType("Mono.Runtime") != null) {
+        WizardForm.RegisterControl((IWin32Window)this, GetType().ToString());
+      }
+
       InitBC();
       UpdateWizardButtons(false);
     }
@@ -412,7 +420,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
       if (Type.GetType("Mono.Runtime") != null) {
         string htmlFile = Path.Combine(Path.GetTempPath(), Path.ChangeExtension(_printStyleSheetFileName, "html"));
         File.WriteAllText(htmlFile, htmlData, Encoding.UTF8);
-        System.Diagnostics.Process.Start(htmlFile);
+        System.Diagnostics.Process.Start("xdg-open", "\"" + htmlFile + "\"");
         return;
       }
 

@@ -26,6 +26,12 @@ namespace Lannetra.Common.Sepa.GenerationWizard
 		public override void InitializePage()
 		{
 			this.Refresh();
+			// Mono maps and paints a page just made visible only from the message loop, which the
+			// generation keeps busy.
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				Application.DoEvents();
+			}
 		}
 
 		/// <summary>
@@ -33,20 +39,20 @@ namespace Lannetra.Common.Sepa.GenerationWizard
 		/// update this page while it is active. Without the detach, the shared manager would keep
 		/// the page alive and keep updating it.
 		/// </summary>
-		protected override void OnEnter(EventArgs e)
+		protected override void OnSetActive(EventArgs e)
 		{
 			this.WizardForm.SepaBankDataManager.LoadingDataProviderChanged += this.OnDataProviderChanged;
 			this.WizardForm.SepaBankDataManager.IbanBicGenerationProgressChanged += this.OnIbanBicGenerationProgressChanged;
 
-			base.OnEnter(e);
+			base.OnSetActive(e);
 		}
 
-		protected override void OnLeave(EventArgs e)
+		protected override void OnKillActive(EventArgs e)
 		{
 			this.WizardForm.SepaBankDataManager.LoadingDataProviderChanged -= this.OnDataProviderChanged;
 			this.WizardForm.SepaBankDataManager.IbanBicGenerationProgressChanged -= this.OnIbanBicGenerationProgressChanged;
 
-			base.OnLeave(e);
+			base.OnKillActive(e);
 		}
 
 		private void OnDataProviderChanged(object sender, DataProviderChangedEventArgs args)
