@@ -20,10 +20,20 @@ namespace Host
     {
         private const string LastUpdateCheckKey = @"HKCU\Software\Tallatix\Host\LastUpdateCheck";
 
+        /// <summary>
+        /// The loading program configures the log: the update logic's log file.
+        /// </summary>
+        private static LisaImplementation CreateLisa()
+        {
+            if (string.IsNullOrEmpty(Hmg.Core.Diagnostics.Logging.LogManager.LogFileName))
+                Hmg.Core.Diagnostics.Logging.LogManager.LogFileName = PathProvider.GetLogFileName();
+            return new LisaImplementation();
+        }
+
         /// <summary>LisaUpdateCount &lt;lxinstalliert&gt; [daysToCheck]: ILisa.GetUpdatePackageCount.</summary>
         public static int LisaUpdateCount(string[] args)
         {
-            ILisa lisa = new LisaImplementation();
+            ILisa lisa = CreateLisa();
             int age = 0;
             try
             {
@@ -43,7 +53,7 @@ namespace Host
         /// <summary>LisaUpdateDialog &lt;lxinstalliert&gt;: searches the updates and shows the update dialog (window).</summary>
         public static int LisaUpdateDialog(string[] args)
         {
-            new LisaImplementation().InitializeConfigManager();
+            CreateLisa().InitializeConfigManager();
             ConfigManager.Instance.ProductUpdateMode = true;
             ConfigManager.Instance.DownloadManager.CheckForUpdates(args.Length > 0 ? args[0] : "", new ContextMode(IntPtr.Zero, true), INetStateChecker.CheckServersCapacity());
             using (var form = new UpdateForm())
@@ -58,7 +68,7 @@ namespace Host
         /// <summary>LisaNews [productId feedId]: ILisa2.UpdateNews, the news list (the first item marked read), GetNewsUpdateDate.</summary>
         public static int LisaNews(string[] args)
         {
-            ILisa2 lisa = new LisaImplementation();
+            ILisa2 lisa = CreateLisa();
             lisa.UpdateNews(0, true);
             var feeds = new FeedManager();
             feeds.LoadFeedList(null);
@@ -77,7 +87,7 @@ namespace Host
         /// <summary>LisaOnline [statusUrl]: ILisaUpdates.IsOnline and UpdateModeLisa, the proxy configuration.</summary>
         public static int LisaOnline(string[] args)
         {
-            var lisa = new LisaImplementation();
+            var lisa = CreateLisa();
             ILisaUpdates updates = lisa;
             string url = args.Length > 0 ? args[0] : LxInfoService.General.RegUtil.GetRegString(@"HKLM\Software\Tallatix\Gemeinsame Dateien\Update Manager\StatusURLLegacy");
             Console.WriteLine("IsOnline({0}): {1}", url, updates.IsOnline(url, 0, false));
@@ -90,7 +100,7 @@ namespace Host
         /// <summary>LisaErrorReport [message]: the error dialog (window); its "Fehlerreport senden" writes the mail.</summary>
         public static int LisaErrorReport(string[] args)
         {
-            new LisaImplementation().InitializeConfigManager();
+            CreateLisa().InitializeConfigManager();
             Error.ShowErrorMessage(ErrorCode.GeneralError, args.Length > 0 ? args[0] : "Die ldc-Datei konnte nicht geladen werden.", Environment.StackTrace);
             return 0;
         }

@@ -25,7 +25,13 @@ namespace Tallatix.InternetUpdate.BL
 
 		public IWin32Window Window
 		{
-			get { return new Win32WindowImpl(_windowHandle); }
+			get
+			{
+				// Mono's MessageBox takes as owner only a window of this process, or none.
+				if (Type.GetType("Mono.Runtime") != null)
+					return Control.FromHandle(_windowHandle);
+				return new Win32WindowImpl(_windowHandle);
+			}
 		}
 
 		#endregion

@@ -1451,7 +1451,8 @@ namespace Tallatix.InternetUpdate.BL
                     var regSubPath = regSubPathNode.InnerText; //Online\L1EKonto
                     string regPath = Path.Combine(regBase, regSubPath);
                     var regEntry = Path.Combine(regPath, "reg");
-                    onlineRegfile = RegUtil.GetRegString(regEntry);
+                    // regBase names a key below HKLM, as GetLdcToDownload3 reads it
+                    onlineRegfile = RegUtil.GetRegString("HKLM\\" + regEntry);
                 }
 
                 if (!redirUrl.EndsWith("/"))

@@ -109,15 +109,18 @@ namespace Janus.Windows.GridEX
         internal readonly GridEX Grid;
         internal readonly DataGridViewRow Inner;
 
-        internal GridEXRow(GridEX grid, DataGridViewRow inner)
+        private readonly object _dataItem;
+
+        internal GridEXRow(GridEX grid, DataGridViewRow inner, object dataItem = null)
         {
             Grid = grid;
             Inner = inner;
+            _dataItem = dataItem;
         }
 
         public RowType RowType { get { return RowType.Record; } }
 
-        public object DataRow { get { return Inner.DataBoundItem; } }
+        public object DataRow { get { return _dataItem ?? Inner.DataBoundItem; } }
 
         public GridEXCellCollection Cells { get { return new GridEXCellCollection(this); } }
 
@@ -286,8 +289,14 @@ namespace Janus.Windows.GridEX
 
         public new GridEXSelectedItemCollection SelectedItems { get { return new GridEXSelectedItemCollection(this); } }
 
+        /// <summary>
+        /// The rows of the grid; before the grid is bound (not yet shown), the rows of its data.
+        /// </summary>
         public GridEXRow[] GetRows()
         {
+            var dataSet = DataSource as DataSet;
+            if (Rows.Count == 0 && dataSet != null && dataSet.Tables.Contains(DataMember))
+                return dataSet.Tables[DataMember].DefaultView.Cast<DataRowView>().Select(r => new GridEXRow(this, null, r)).ToArray();
             return Rows.Cast<DataGridViewRow>().Select(r => new GridEXRow(this, r)).ToArray();
         }
 
@@ -367,7 +376,13 @@ namespace Janus.Windows.GridEX
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
         {
             if (e.RowIndex >= 0 && _selector != null && e.ColumnIndex == _selector.Inner.Index)
-                e.Value = IsRowChecked(new GridEXRow(this, Rows[e.RowIndex]));
+            {
+                bool isChecked = IsRowChecked(new GridEXRow(this, Rows[e.RowIndex]));
+                var cell = Rows[e.RowIndex].Cells[e.ColumnIndex];
+                if (!(cell.Value is bool) || (bool)cell.Value != isChecked)
+                    cell.Value = isChecked;
+                e.Value = isChecked;
+            }
             base.OnCellFormatting(e);
         }
 

@@ -70,9 +70,9 @@ using (var k = lm.CreateSubKey(@"Software\Tallatix\Installiert\Lohn"))
     k.SetValue("Guid", "{1C7F65B2-3D4E-4F60-9182-B3C4D5E6F7A9}");
     k.SetValue("Push", "1");
     k.SetValue("Path", Path.Combine(home, "Lohn"));
-    k.SetValue("RegSubPath", "Online");
+    k.SetValue("RegSubPath", @"Online\Lohn");
 }
-using (var k = lm.CreateSubKey(@"Software\Tallatix\Installiert\Lohn\Online"))
+using (var k = lm.CreateSubKey(@"Software\Tallatix\Installiert\Online\Lohn"))
     k.SetValue("reg", Path.Combine(home, "Lohn/lohn.reg"));
 using (var k = lm.CreateSubKey(@"Software\Tallatix\Installiert\LxRegi2"))
     k.SetValue("exe", Path.Combine(home, "LxRegi2.sh"));

@@ -18,7 +18,7 @@ namespace Tallatix.InternetUpdate.BL.UpdateInstallationUi
 
         public bool BlockStartupDueToRunningInstallation(string applicationName, int parentWindowHandle)
         {
-            return _ui.BlockStartupDueToRunningInstallation(applicationName, new Win32WindowImpl((IntPtr)parentWindowHandle));
+            return _ui.BlockStartupDueToRunningInstallation(applicationName, new ContextMode((IntPtr)parentWindowHandle, true).Window);
         }
 
         public bool IsInstallationRunning()
@@ -33,7 +33,7 @@ namespace Tallatix.InternetUpdate.BL.UpdateInstallationUi
 
         public void StartMultiplePendingInstallations(string[] productIds, string applicationName, int parentWindowHandle)
         {
-            _ui.StartPendingInstallations(productIds, applicationName, new Win32WindowImpl((IntPtr)parentWindowHandle));
+            _ui.StartPendingInstallations(productIds, applicationName, new ContextMode((IntPtr)parentWindowHandle, true).Window);
         }
     }
 }
