@@ -7,7 +7,8 @@
 //   RedirURL  server folder the catalogue is fetched from
 //   LocalUrl  optional server copy for network setups, "/rHKLM\Key;Value" syntax
 //   Push      "1": a push catalogue, listed also when only push catalogues are asked for
-//   Guid      product id; a product matches the asked product when its key name or Guid occurs in it
+//   Guid      product id; a product matches the asked product (e.g. g_lxinstalliert "<folder>;<Guid>") when its
+//             key name or Guid is one of its parts (split at ; , space / \)
 //   RegSubPath optional sub path (below regBase) of the key whose value "reg" names the registration INI
 // Catalogue (LDC, INI): every section but [Header] with a File key is an update package:
 //   File, FileURL (default RedirURL of the LDC's header + File), Name, InfoText, Size, InfoFile, DateVer,
@@ -18,6 +19,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Microsoft.Win32;
@@ -42,8 +44,7 @@ namespace Tallatix.InternetUpdate.BL
                                 continue;
                             string guid = Value(key, "Guid");
                             if (!string.IsNullOrEmpty(product)
-                                && product.IndexOf(name, StringComparison.OrdinalIgnoreCase) < 0
-                                && (string.IsNullOrEmpty(guid) || product.IndexOf(guid, StringComparison.OrdinalIgnoreCase) < 0))
+                                && !product.Split(new[] { ';', ' ', ',', '/', '\\' }, StringSplitOptions.RemoveEmptyEntries).Any(t => string.Equals(t, name, StringComparison.OrdinalIgnoreCase) || string.Equals(t, guid, StringComparison.OrdinalIgnoreCase)))
                                 continue;
                             if (pushOnly && Value(key, "Push") != "1")
                                 continue;
