@@ -40,7 +40,8 @@ File.Copy(Path.Combine(sample, "LxRegi2.sh"), Path.Combine(home, "LxRegi2.sh"), 
 System.Diagnostics.Process.Start("chmod", "755 " + Path.Combine(home, "LxRegi2.sh")).WaitForExit();
 
 var lm = Registry.LocalMachine;
-Registry.LocalMachine.DeleteSubKeyTree(@"Software\Tallatix", false);
+foreach (var owned in new[] { @"Software\Tallatix\Installiert", @"Software\Tallatix\Gemeinsame Dateien\Update Manager", @"Software\Tallatix\LxUpload" })
+    lm.DeleteSubKeyTree(owned, false);
 using (var k = lm.CreateSubKey(@"Software\Tallatix\Gemeinsame Dateien\Update Manager"))
 {
     k.SetValue("StatusURLLegacy", server + "status/legacy");
