@@ -122,10 +122,11 @@ namespace Lannetra.Common.UI.ProgressBar
         {
             if (_progBar != null)
             {
-                WaitForDialog();
                 if (_progBar.InvokeRequired)
                 {
                     _progBar.Invoke(new CloseCallback(_progBar.Close));
+                    // Returns once the dialog thread has left ShowDialog, so the dialog is gone.
+                    _uiThread.Join();
                 }
                 else
                 {
@@ -140,9 +141,11 @@ namespace Lannetra.Common.UI.ProgressBar
             {
                 _showDialog = true;
                 // Each call starts a new thread whose ShowDialog message loop keeps it alive until
-                // the dialog closes. _showDialog tells Dispose it must wait for the handle.
+                // the dialog closes. Show returns once the dialog's handle exists, so every later
+                // call is marshalled to that thread.
                 _uiThread = new Thread(ShowDialog);
                 _uiThread.Start();
+                WaitForDialog();
             }
         }
 
@@ -189,9 +192,9 @@ namespace Lannetra.Common.UI.ProgressBar
 
         private void WaitForDialog()
         {
-            // InvokeRequired reports false while no handle exists, so a Close or Dispose before
-            // the dialog thread has created it would run on the wrong thread and a Close be lost.
-            // The flag is polled every 100 ms until the handle exists.
+            // InvokeRequired reports false while no handle exists, so a call before the dialog
+            // thread has created it would run on the wrong thread, and a Close be lost. The flag
+            // is polled every 100 ms until the handle exists.
             if (_showDialog)
             {
                 bool dlgInitialized = false;
@@ -231,8 +234,8 @@ namespace Lannetra.Common.UI.ProgressBar
                     WaitForDialog();
 
                     // Dispose runs on the dialog's own thread, where its controls were created;
-                    // once closed, Mono has already destroyed the handle, so it runs here.
-                    if (_progBar.InvokeRequired && _progBar.IsHandleCreated)
+                    // once that thread has ended (after Close), nothing can run there, so it runs here.
+                    if (_progBar.InvokeRequired && _uiThread.IsAlive)
                     {
                         _progBar.Invoke(new DisposeCallback(_progBar.Dispose));
                     }
