@@ -502,7 +502,7 @@ namespace Lannetra.Controls.ProgressIndicator
             // The hidden control gets its handle here, on the host's thread, so the polling worker
             // marshals its updates to that thread; Mono, unlike .NET, does not marshal through the
             // parent while the control has no handle of its own.
-            if (!IsHandleCreated)
+            if (!IsHandleCreated && !InvokeRequired)
             {
                 CreateHandle();
             }

@@ -44,7 +44,7 @@ namespace UIFoundations.Tests
             Assert.Equal("EXTF_002.csv", bottom);
             Assert.Equal(5, value);
             Assert.True(cancelled);
-            Assert.False(dialog.Visible);
+            Assert.True(dialog.IsDisposed);
         }
 
         [Fact]

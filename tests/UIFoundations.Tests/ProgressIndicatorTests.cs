@@ -38,7 +38,10 @@ namespace UIFoundations.Tests
                 indicator.CancelButtonVisible = true;
                 indicator.CancelButtonTextType = ButtonType.Stop;
                 indicator.TotalNumberOfOperations = 4;
-                indicator.Show(host.Handle);
+                // sited in the host window, and shown by the host's work thread
+                IntPtr sited = indicator.Handle;
+                IntPtr hostHandle = host.Handle;
+                new Thread(() => indicator.Show(hostHandle)).Start();
                 indicator.ProcessedNumberOfOperations = 2;
 
                 Assert.True(Ui.WaitUntil(() => Ui.Find<Label>(indicator, "lblPercentProgress").Text == "50 %"));
