@@ -61,6 +61,19 @@ namespace Tallatix.InternetUpdate.Communication
             }
         }
 
+        /// <summary>
+        /// A destroyed window listens no more.
+        /// </summary>
+        protected override void OnHandleChange()
+        {
+            if (Handle == IntPtr.Zero)
+            {
+                _timer.Stop();
+                _channels.Clear();
+            }
+            base.OnHandleChange();
+        }
+
         public override void ReleaseHandle()
         {
             _timer.Stop();
