@@ -229,9 +229,14 @@ namespace Tallatix.UI
                     : Has(name, "Border", "Line", "Separator", "Grid", "Gripper") ? 1 : 2;
                 int state = Has(name, "Disabled", "Inactive") ? 3 : Has(name, "MouseOver") ? 2
                     : Has(name, "Selected", "Focused", "Active") && !name.Contains("NonSelected") ? 1 : 0;
-                Color color = _colorsByMeaning[role, state];
-                _colors[key] = (uint)(color.R | (color.G << 8) | (color.B << 16));
+                SetColor(_colorsByMeaning[role, state], key);
             }
+            // keys that their callers read in another role than their names say: 009 paints the tab header's text and
+            // background with the border keys, 014 fills the view header with ViewHeaderText and writes on it in ViewHeaderText2/Menu
+            SetColor(SystemColors.ControlText, eLxColor.TabPageNormalBorderColorWithFocus, eLxColor.TabPageNonSelectedBorderColorWithFocus);
+            SetColor(SystemColors.Control, eLxColor.TabPageNormalBorderColorWithoutFocus, eLxColor.TabPageNonSelectedBorderColorWithoutFocus);
+            SetColor(SystemColors.ActiveCaption, eLxColor.ViewHeaderText);
+            SetColor(SystemColors.ActiveCaptionText, eLxColor.ViewHeaderText2, eLxColor.ViewHeaderMenu);
             foreach (eLxMeasure key in Enum.GetValues(typeof(eLxMeasure)))
             {
                 string name = key.ToString();
@@ -258,6 +263,14 @@ namespace Tallatix.UI
                 cfont->emSize = font.Size;
                 cfont->style = (int)font.Style;
                 _fonts[key] = new IntPtr(cfont);
+            }
+        }
+
+        private static void SetColor(Color color, params eLxColor[] keys)
+        {
+            foreach (eLxColor key in keys)
+            {
+                _colors[key] = (uint)(color.R | (color.G << 8) | (color.B << 16));
             }
         }
 

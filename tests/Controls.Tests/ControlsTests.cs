@@ -51,7 +51,7 @@ namespace Controls.Tests
                 BaseTabPageViewInfo active = tabs.ViewInfo.HeaderInfo.Rows[0].Pages[1];
                 Assert.True(active.IsActiveState);
                 // the header frame turns onto the right edge: its x runs down, its y runs left from the edge
-                Color inside = bitmap.GetPixel(300 - active.Bounds.Height / 2, active.Bounds.X + active.Bounds.Width / 2);
+                Color inside = bitmap.GetPixel(300 - active.Bounds.Height / 2, active.Bounds.X + 4);
                 Color expected = tabs.ViewInfo.GetDefaultAppearance(TabPageAppearance.Header).BackColor;
                 Assert.Equal(expected.ToArgb(), inside.ToArgb());
             }
