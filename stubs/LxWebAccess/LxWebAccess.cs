@@ -1,7 +1,10 @@
 // Stand-in for the managed LxWebAccess wrapper (Tallatix.Components.LxWebAccess): the entry object. It keeps the
-// configuration values (proxy/*) for all instances of the process, as the native server keeps one configuration.
+// configuration values (proxy/*) for all instances of the process, as the native server keeps one configuration,
+// in the user's file <ApplicationData>/Tallatix/LxWebAccess/LxWebAccess.config (name=value lines); its dialog sets them.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
 using Tallatix.Components.LxWebAccess.Impl;
 
 namespace Tallatix.Components.LxWebAccess
@@ -14,6 +17,21 @@ namespace Tallatix.Components.LxWebAccess
             { "proxy/mode", "0" }
         };
 
+        private static readonly string ConfigurationFile = Path.Combine(Path.Combine(Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Tallatix"), "LxWebAccess"), "LxWebAccess.config");
+
+        static LxWebAccess()
+        {
+            if (!File.Exists(ConfigurationFile))
+                return;
+            foreach (string line in File.ReadAllLines(ConfigurationFile))
+            {
+                int separator = line.IndexOf('=');
+                if (separator > 0)
+                    Configuration[line.Substring(0, separator)] = line.Substring(separator + 1);
+            }
+        }
+
         public ILxWebSession CreateSession(IntPtr windowHandle, CreateSessionFlags flags)
         {
             return new LxWebSession(this);
@@ -23,9 +41,11 @@ namespace Tallatix.Components.LxWebAccess
         {
         }
 
-        /// <summary>The native proxy dialog does not exist here; the values are set through SetConfigurationValue.</summary>
+        /// <summary>The connection settings dialog: system proxy or none, automatic, manual (address, port) or script.</summary>
         public void ShowConfigurationDialog(IntPtr parent)
         {
+            using (var dialog = new ConfigurationDialog(this))
+                dialog.ShowDialog(Control.FromHandle(parent));
         }
 
         public object GetInfo(string query)
@@ -47,7 +67,14 @@ namespace Tallatix.Components.LxWebAccess
         public void SetConfigurationValue(string name, string value)
         {
             lock (Configuration)
+            {
                 Configuration[name] = value;
+                Directory.CreateDirectory(Path.GetDirectoryName(ConfigurationFile));
+                var lines = new List<string>();
+                foreach (var pair in Configuration)
+                    lines.Add(pair.Key + "=" + pair.Value);
+                File.WriteAllLines(ConfigurationFile, lines);
+            }
         }
 
         public void Dispose()

@@ -116,11 +116,28 @@ namespace UpdateManager.Tests
         }
 
         [Fact]
-        public void OptionsWindowKeepsTheUpdateModeInTheConfigurationFile()
+        public void OptionsWindowKeepsTheUpdateModeAndTheProxySettings()
         {
             Ui(() => { ConfigManager.Instance.UpdateMode = UpdateMode.AutomaticInstall; _core.ParseArgs(new[] { "/page:Config" }); return 0; });
             var form = Open<OptionsForm>();
             Assert.True(Ui(() => Find<RadioButton>(form, "_radioAutomaticInstall").Checked));
+
+            // the web access's connection settings dialog is modal
+            _core.BeginInvoke(new Action(() => Find<Button>(form, "_buttonConnection").PerformClick()));
+            Form dialog = null;
+            Assert.True(Sample.WaitFor(() => (dialog = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Verbindungseinstellungen"))) != null, 10));
+            Ui(() =>
+            {
+                Find<CheckBox>(dialog, "_systemProxy").Checked = false;
+                Find<RadioButton>(dialog, "_mode0").Checked = true;
+                Find<Button>(dialog, "_ok").PerformClick();
+                return 0;
+            });
+            Assert.True(Sample.WaitFor(() => Ui(() => Find<Label>(form, "_labelConnection").Text) == "Verbindung: Kein Proxy", 10));
+            string webAccessConfig = File.ReadAllText(Path.Combine(Sample.Dir, "config/Tallatix/LxWebAccess/LxWebAccess.config"));
+            Assert.Contains("proxy/useSystemProxy=false", webAccessConfig);
+            Assert.Contains("proxy/mode=0", webAccessConfig);
+
             Ui(() =>
             {
                 Find<RadioButton>(form, "_radioDownloadOnly").Checked = true;
