@@ -5,15 +5,15 @@ using System.Windows.Forms;
 namespace Tallatix.InternetUpdate.UI
 {
     /// <summary>
-    /// A popup at the lower right of the screen with a title, a text, a button to act now and a
-    /// link to act later. It closes by itself after its time, or when one of the two is clicked.
+    /// A popup at the lower right of the screen with a title, a text, a button to act now and one
+    /// to act later. It closes by itself after its time, or when one of the two is clicked.
     /// </summary>
     public class TaskbarNotifierForm : Form
     {
         private readonly Label _labelTitle = new Label();
         private readonly Label _labelText = new Label();
         private readonly Button _buttonActNow = new Button();
-        private readonly LinkLabel _linkLater = new LinkLabel();
+        private readonly Button _buttonLater = new Button();
         private readonly Timer _closeTimer = new Timer();
         private IMainFormManager _mainFormManager;
         private MainForm.Page _page;
@@ -49,7 +49,7 @@ namespace Tallatix.InternetUpdate.UI
             _labelTitle.Text = title;
             _labelText.Text = text;
             _buttonActNow.Text = actText;
-            _linkLater.Text = laterText;
+            _buttonLater.Text = laterText;
             Rectangle area = Screen.PrimaryScreen.WorkingArea;
             Location = new Point(area.Right - Width - 8, area.Bottom - Height - 8);
             _closeTimer.Interval = Math.Max(1, showMs + stayMs + hideMs);
@@ -91,17 +91,16 @@ namespace Tallatix.InternetUpdate.UI
             _buttonActNow.Location = new Point(10, 100);
             _buttonActNow.Size = new Size(140, 24);
             _buttonActNow.Click += _buttonActNow_Click;
-            _linkLater.Location = new Point(170, 104);
-            _linkLater.Size = new Size(140, 18);
-            _linkLater.TextAlign = ContentAlignment.MiddleRight;
-            _linkLater.LinkClicked += (sender, e) => Close();
+            _buttonLater.Location = new Point(170, 100);
+            _buttonLater.Size = new Size(140, 24);
+            _buttonLater.Click += (sender, e) => Close();
             _closeTimer.Tick += (sender, e) => Close();
             BackColor = SystemColors.Info;
             ClientSize = new Size(320, 134);
             Controls.Add(_labelTitle);
             Controls.Add(_labelText);
             Controls.Add(_buttonActNow);
-            Controls.Add(_linkLater);
+            Controls.Add(_buttonLater);
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             Name = "TaskbarNotifierForm";
             ShowInTaskbar = false;

@@ -44,18 +44,6 @@ namespace Tallatix.InternetUpdate.UI
             set { _notifyIcon.ContextMenu = value; }
         }
 
-        /// <summary>The icon shown now.</summary>
-        public Icon Icon
-        {
-            get { return _notifyIcon.Icon; }
-        }
-
-        /// <summary>The tooltip shown now.</summary>
-        public string ToolTip
-        {
-            get { return _notifyIcon.Text; }
-        }
-
         public void SetDefaultIcon()
         {
             SetModeIcon(_defaultIcon);
