@@ -58,8 +58,8 @@ namespace Tallatix.InternetUpdate
         }
 
         /// <summary>
-        /// Named mutexes are process-local under Mono, so there a lock on a file beside the
-        /// temporary folder tells whether another instance runs.
+        /// Named mutexes are process-local under Mono, so there a lock on a file in the temporary
+        /// folder tells whether another instance runs.
         /// </summary>
         private static bool IsSingleInstance(SingleProgramInstance instance)
         {
