@@ -11,36 +11,24 @@ using Xunit;
 
 namespace ServiceModel.Tests
 {
-    /// <summary>One fabric host on the sample services, on a free port, for every test of the class.</summary>
-    public sealed class FabricFixture : IDisposable
-    {
-        public readonly int Port = FabricHostProcess.FreePort();
-        internal readonly FabricHostProcess Host;
-
-        public FabricFixture()
-        {
-            Host = new FabricHostProcess("fabtest", FabricHostProcess.Folder, "Fabric*Sample*.dll", Port.ToString(), "Site=test");
-        }
-
-        public void Dispose()
-        {
-            Host.Dispose();
-        }
-    }
-
-    public class FabricTests : IClassFixture<FabricFixture>
+    /// <summary>
+    /// Each test starts its own fabric host on the sample services (a free port) and calls it as a client: under Mono a
+    /// host's net.tcp listeners now and then stall after some rounds of client sessions (more so when clients reach it
+    /// under different host names), so one host serves one client.
+    /// </summary>
+    public class FabricTests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
-        private readonly FabricFixture _fabric;
+        private readonly int _port = FabricHostProcess.FreePort();
 
-        public FabricTests(FabricFixture fabric)
+        private FabricHostProcess StartFabric()
         {
-            _fabric = fabric;
+            return new FabricHostProcess("fabtest", FabricHostProcess.Folder, "Fabric*Sample*.dll", _port.ToString(), "Site=test");
         }
 
         private ServiceFabricClient Open()
         {
-            var client = ServiceFabricClient.NewFromLocalEnvironment(_fabric.Port);
+            var client = ServiceFabricClient.NewFromLocalEnvironment(_port);
             client.Open(Timeout);
             return client;
         }
@@ -58,9 +46,10 @@ namespace ServiceModel.Tests
         [Fact]
         public void HostOpensTheAdminServiceAndEveryApplication()
         {
-            Assert.Contains("Admin: net.tcp://127.0.0.1:" + _fabric.Port + "/Admin", _fabric.Host.Lines);
+            using (var host = StartFabric())
             using (var client = Open())
             {
+                Assert.Contains("Admin: net.tcp://127.0.0.1:" + _port + "/Admin", host.Lines);
                 var hosts = client.AdminService.ServiceHosts();
                 Assert.Equal(new[] { "FabricConfigSample.ConfigCalc", "FabricSamples.Calc", "FabricSamples.HttpCalc", "FabricSamples.Notify" },
                     hosts.Select(h => h.ServiceTypeName).OrderBy(n => n));
@@ -71,25 +60,34 @@ namespace ServiceModel.Tests
         [Fact]
         public void ClientGetsTypedProxiesOverTcpHttpAndDuplex()
         {
-            using (var client = Open())
+            using (StartFabric())
             {
-                Assert.Equal(5, Add(client));
-                int product = 0;
-                using (var http = client.CreateClient<IHttpCalc>())
+                using (var client = Open())
                 {
-                    http.DoAction(c => product = c.Multiply(4, 5));
+                    Assert.Equal(5, Add(client));
+                    int product = 0;
+                    using (var http = client.CreateClient<IHttpCalc>())
+                    {
+                        http.DoAction(c => product = c.Multiply(4, 5));
+                    }
+                    Assert.Equal(20, product);
+                    Assert.Throws<ServiceEndpointNotFoundException>(() => client.CreateClient<IUnknownContract>());
+                    var callback = new Callback();
+                    using (var notify = client.CreateClient<INotify>(null, callback))
+                    {
+                        notify.DoAction(c => c.Send("hallo"));
+                        Assert.True(callback.Received.Wait(Timeout));
+                    }
+                    Assert.Equal("HALLO", callback.Text);
                 }
-                Assert.Equal(20, product);
-                var callback = new Callback();
-                using (var notify = client.CreateClient<INotify>(null, callback))
-                {
-                    notify.DoAction(c => c.Send("hallo"));
-                    Assert.True(callback.Received.Wait(Timeout));
-                }
-                Assert.Equal("HALLO", callback.Text);
-                Assert.Throws<ServiceEndpointNotFoundException>(() => client.CreateClient<IUnknownContract>());
             }
-            using (var legacy = new ServiceFabricClient(Environment.MachineName, _fabric.Port))
+        }
+
+        [Fact]
+        public void LegacyClientFindsTheFabricByMachineName()
+        {
+            using (StartFabric())
+            using (var legacy = new ServiceFabricClient(Environment.MachineName, _port))
             {
                 legacy.Open(Timeout);
                 Assert.Equal(5, Add(legacy));
@@ -99,6 +97,7 @@ namespace ServiceModel.Tests
         [Fact]
         public void LookupsFilterByServicePropertyAndDiscoveryConstraint()
         {
+            using (StartFabric())
             using (var client = Open())
             {
                 Assert.Equal(5, Add(client, new NameValueCollection { { "REGION", "North" } }));
@@ -112,6 +111,7 @@ namespace ServiceModel.Tests
         public void ContractsMatchByTheirSimpleName()
         {
             // A client's own copy of the contract, in another namespace, finds the service and calls it.
+            using (StartFabric())
             using (var client = Open())
             using (var calc = client.CreateClient<Contracts.ICalc>())
             {
@@ -124,6 +124,7 @@ namespace ServiceModel.Tests
         [Fact]
         public void AdminServiceStopsAndRunsTheApplications()
         {
+            using (StartFabric())
             using (var client = Open())
             {
                 var admin = client.AdminService;
@@ -140,6 +141,7 @@ namespace ServiceModel.Tests
         [Fact]
         public void ConfigFileServiceAnswers()
         {
+            using (StartFabric())
             using (var client = Open())
             {
                 var factory = new ChannelFactory<IConfigCalc>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(client.GetEndpointAddress<IConfigCalc>()));

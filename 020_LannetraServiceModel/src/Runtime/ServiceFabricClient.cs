@@ -401,7 +401,12 @@ namespace Lannetra.ServiceModel.Runtime {
         {
             if (!this._disposed)
             {
-                // Dispose only sets the flag. Calling it again has no further effect.
+                // Closes the admin service channel, so its session is released on the server. Calling it again has
+                // no further effect.
+                if (disposing)
+                {
+                    (this.AdminService as IDisposable)?.Dispose();
+                }
                 this._disposed = true;
             }
         }
