@@ -75,7 +75,20 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
                 binding.Parse += (sender, e) => container.BeginInvoke(showErrors);
             }
 
-            container.HandleCreated += (sender, e) => showErrors();
+            // Mono leaves a binding unbound when its control had no binding context yet; once all
+            // handles exist, such a binding is added again, and every binding takes its value.
+            container.HandleCreated += (sender, e) => container.BeginInvoke((Action)(() =>
+            {
+                foreach (var binding in bindings.Where(binding => binding.BindingManagerBase == null))
+                {
+                    var control = binding.Control;
+                    control.DataBindings.Remove(binding);
+                    control.DataBindings.Add(binding);
+                }
+
+                bindingSource.ResetBindings(false);
+                showErrors();
+            }));
         }
 
         private static void CollectBindings(Control control, BindingSource bindingSource, List<Binding> bindings)

@@ -61,6 +61,13 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
                 }
             };
             grid.DataSource = rows;
+            // Mono binds the columns only to the item properties known when the grid gets its data
+            // source, so a new list of rows is handed over again.
+            rows.DataSourceChanged += (sender, e) =>
+            {
+                grid.DataSource = null;
+                grid.DataSource = rows;
+            };
             page.Controls.Add(grid);
             return grid;
         }

@@ -56,18 +56,18 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             this.SuspendLayout();
             this.bindingSource.DataSource = typeof(EditDialogViewModel);
 
-            this.textMandateNumber = AddField(new TextBox(), "Mandatsreferenz:", 0, 0, "MandateNumberEnabled");
+            this.textMandateNumber = AddField(new TextBox(), "textMandateNumber", "Mandatsreferenz:", 0, 0, "MandateNumberEnabled");
             this.textMandateNumber.MaxLength = 35;
             this.textMandateNumber.DataBindings.Add(new Binding("Text", this.bindingSource, "MandateNumber", true, DataSourceUpdateMode.OnPropertyChanged));
-            this.comboMandateSepaType = AddCombo("Lastschriftart:", 0, 1, "MandateSepaTypeSelectedValue", "MandateSepaTypeEnabled");
-            this.comboMandateState = AddCombo("Status:", 0, 2, "MandateStateSelectedValue", null);
-            this.comboMandatePeriodicity = AddCombo("Verwendung:", 0, 3, "MandatePeriodicitySelectedValue", "MandatePeriodicityEnabled");
-            this.textCreated = AddDate("Erstellt am:", 1, 0, "Created", null);
-            this.textReception = AddDate("Unterschrieben am:", 1, 1, "Reception", "ReceptionEnabled");
-            this.textValidUntil = AddDate("Gültig bis:", 1, 2, "ValidUntil", null);
-            this.textFirstUse = AddDate("Erste Verwendung:", 1, 3, "FirstUse", null);
-            this.textExpiration = AddDate("Verwendbar bis:", 1, 4, "Expiration", null);
-            this.textRevoked = AddDate("Widerrufen am:", 1, 5, "Revoked", "RevokedEnabled");
+            this.comboMandateSepaType = AddCombo("comboMandateSepaType", "Lastschriftart:", 0, 1, "MandateSepaTypeSelectedValue", "MandateSepaTypeEnabled");
+            this.comboMandateState = AddCombo("comboMandateState", "Status:", 0, 2, "MandateStateSelectedValue", null);
+            this.comboMandatePeriodicity = AddCombo("comboMandatePeriodicity", "Verwendung:", 0, 3, "MandatePeriodicitySelectedValue", "MandatePeriodicityEnabled");
+            this.textCreated = AddDate("textCreated", "Erstellt am:", 1, 0, "Created", null);
+            this.textReception = AddDate("textReception", "Unterschrieben am:", 1, 1, "Reception", "ReceptionEnabled");
+            this.textValidUntil = AddDate("textValidUntil", "Gültig bis:", 1, 2, "ValidUntil", null);
+            this.textFirstUse = AddDate("textFirstUse", "Erste Verwendung:", 1, 3, "FirstUse", null);
+            this.textExpiration = AddDate("textExpiration", "Verwendbar bis:", 1, 4, "Expiration", null);
+            this.textRevoked = AddDate("textRevoked", "Widerrufen am:", 1, 5, "Revoked", "RevokedEnabled");
             //
             // buttonOk
             //
@@ -106,8 +106,9 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             this.ResumeLayout(false);
         }
 
-        private T AddField<T>(T control, string caption, int column, int row, string enabledProperty) where T : Control
+        private T AddField<T>(T control, string name, string caption, int column, int row, string enabledProperty) where T : Control
         {
+            control.Name = name;
             var label = new Label { AutoSize = true, Location = new Point(12 + column * 330, 17 + row * 32), Text = caption };
             control.Location = new Point(140 + column * 330, 14 + row * 32);
             control.Size = new Size(170, 21);
@@ -121,9 +122,9 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             return control;
         }
 
-        private ComboBox AddCombo(string caption, int column, int row, string valueProperty, string enabledProperty)
+        private ComboBox AddCombo(string name, string caption, int column, int row, string valueProperty, string enabledProperty)
         {
-            var combo = AddField(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, caption, column, row, enabledProperty);
+            var combo = AddField(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, name, caption, column, row, enabledProperty);
             combo.DataBindings.Add(new Binding("SelectedValue", this.bindingSource, valueProperty, true, DataSourceUpdateMode.OnPropertyChanged));
             return combo;
         }
@@ -131,9 +132,9 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
         /// <summary>
         /// A date field on an object property: empty text is null, a date is a boxed DateTime.
         /// </summary>
-        private TextBox AddDate(string caption, int column, int row, string dateProperty, string enabledProperty)
+        private TextBox AddDate(string name, string caption, int column, int row, string dateProperty, string enabledProperty)
         {
-            var textBox = AddField(new TextBox(), caption, column, row, enabledProperty);
+            var textBox = AddField(new TextBox(), name, caption, column, row, enabledProperty);
             var binding = new Binding("Text", this.bindingSource, dateProperty, true, DataSourceUpdateMode.OnValidation);
             binding.Format += (sender, e) => e.Value = e.Value is DateTime ? ((DateTime)e.Value).ToShortDateString() : string.Empty;
             binding.Parse += (sender, e) =>

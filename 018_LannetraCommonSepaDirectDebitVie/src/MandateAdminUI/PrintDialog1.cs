@@ -60,10 +60,13 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             //
             // textAmount, textInterval, textConversionDate
             //
+            this.textAmount.Name = "textAmount";
             AddField(this.textAmount, "Einzugsbetrag:", 56);
             this.textAmount.DataBindings.Add(new Binding("Text", this.bindingSource, "Amount", true, DataSourceUpdateMode.OnPropertyChanged));
+            this.textInterval.Name = "textInterval";
             AddField(this.textInterval, "Einzugsintervall:", 88);
             this.textInterval.DataBindings.Add(new Binding("Text", this.bindingSource, "Interval", true, DataSourceUpdateMode.OnPropertyChanged));
+            this.textConversionDate.Name = "textConversionDate";
             AddField(this.textConversionDate, "Umstellungsdatum:", 120);
             var dateBinding = new Binding("Text", this.bindingSource, "ConversionDate", true, DataSourceUpdateMode.OnPropertyChanged);
             dateBinding.Format += (sender, e) => e.Value = e.Value is DateTime ? ((DateTime)e.Value).ToShortDateString() : string.Empty;

@@ -28,7 +28,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MessageBoxes
             // labelMessage
             //
             this.labelMessage.Location = new Point(12, 12);
-            this.labelMessage.Size = new Size(420, 64);
+            this.labelMessage.Size = new Size(420, 70);
             this.labelMessage.Text = "Die Bankverbindungen dieser Firma sind noch nicht auf IBAN und BIC umgestellt. Für SEPA-Lastschriften wird die Umstellung mit dem IBAN/BIC-Assistenten benötigt.\r\n\r\nMöchten Sie trotzdem fortfahren?";
             //
             // buttonOk
