@@ -15,8 +15,8 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
         internal static Label AddText(Control page, BindingSource bindingSource, string textProperty, Rectangle bounds)
         {
             var label = new Label { Bounds = bounds, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
-            label.DataBindings.Add(new Binding("Text", bindingSource, textProperty, true));
             page.Controls.Add(label);
+            label.DataBindings.Add(new Binding("Text", bindingSource, textProperty, true));
             return label;
         }
 
@@ -78,22 +78,22 @@ namespace Lannetra.Common.Sepa.DirectDebit.View
         internal static CheckBox AddSelectAll(Control page, BindingSource bindingSource, Point location)
         {
             var checkBox = new CheckBox { AutoSize = true, Location = location, Text = "Alle auswählen" };
+            page.Controls.Add(checkBox);
             checkBox.DataBindings.Add(new Binding("Checked", bindingSource, "SelectAllChecked", true, DataSourceUpdateMode.OnPropertyChanged));
             checkBox.DataBindings.Add(new Binding("Enabled", bindingSource, "SelectAllEnabled", true, DataSourceUpdateMode.Never));
-            page.Controls.Add(checkBox);
             return checkBox;
         }
 
         internal static Button AddButton(Control page, string text, Point location, BindingSource bindingSource, string enabledProperty, EventHandler click)
         {
             var button = new Button { Anchor = AnchorStyles.Bottom | AnchorStyles.Left, Location = location, Size = new Size(200, 25), Text = text };
+            page.Controls.Add(button);
             if (enabledProperty != null)
             {
                 button.DataBindings.Add(new Binding("Enabled", bindingSource, enabledProperty, true, DataSourceUpdateMode.Never));
             }
 
             button.Click += click;
-            page.Controls.Add(button);
             return button;
         }
     }

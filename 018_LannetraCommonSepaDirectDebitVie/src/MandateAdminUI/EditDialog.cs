@@ -72,6 +72,7 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             // buttonOk
             //
             this.buttonOk = new Button();
+            this.Controls.Add(this.buttonOk);
             this.buttonOk.DataBindings.Add(new Binding("Enabled", this.bindingSource, "SaveButtonEnabled", true, DataSourceUpdateMode.Never));
             this.buttonOk.Location = new Point(466, 214);
             this.buttonOk.Name = "buttonOk";
@@ -93,7 +94,6 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             this.AcceptButton = this.buttonOk;
             this.CancelButton = this.buttonCancel;
             this.ClientSize = new Size(664, 251);
-            this.Controls.Add(this.buttonOk);
             this.Controls.Add(this.buttonCancel);
             this.Font = new Font("Tahoma", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -112,13 +112,14 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             var label = new Label { AutoSize = true, Location = new Point(12 + column * 330, 17 + row * 32), Text = caption };
             control.Location = new Point(140 + column * 330, 14 + row * 32);
             control.Size = new Size(170, 21);
+            // Added before it is bound: Mono binds a control only when it has a binding context.
+            this.Controls.Add(label);
+            this.Controls.Add(control);
             if (enabledProperty != null)
             {
                 control.DataBindings.Add(new Binding("Enabled", this.bindingSource, enabledProperty, true, DataSourceUpdateMode.Never));
             }
 
-            this.Controls.Add(label);
-            this.Controls.Add(control);
             return control;
         }
 

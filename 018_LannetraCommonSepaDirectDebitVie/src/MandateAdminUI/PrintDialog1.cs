@@ -51,6 +51,10 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             ((ISupportInitialize)(this.bindingSource)).BeginInit();
             this.SuspendLayout();
             this.bindingSource.DataSource = typeof(PrintDialogViewModel);
+            // Added before they are bound: Mono binds a control only when it has a binding context.
+            this.Controls.Add(this.labelMessage);
+            this.Controls.Add(this.buttonPrint);
+            this.Controls.Add(this.buttonCancel);
             //
             // labelMessage
             //
@@ -97,9 +101,6 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminUI
             this.AcceptButton = this.buttonPrint;
             this.CancelButton = this.buttonCancel;
             this.ClientSize = new Size(404, 197);
-            this.Controls.Add(this.labelMessage);
-            this.Controls.Add(this.buttonPrint);
-            this.Controls.Add(this.buttonCancel);
             this.Font = new Font("Tahoma", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
