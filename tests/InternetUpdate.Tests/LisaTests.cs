@@ -88,7 +88,16 @@ namespace InternetUpdate.Tests
             var items = manager.GetDownloadItems().ToList();
             var lohn = items.Single(i => i.Section == "LOHN2");
             Assert.Equal(Path.Combine(_sample.Root, "lohn/lohn.reg"), lohn.OnlineRegFile);
-            Assert.True(new OnlineRegistrationChecker().CanProceed(lohn));
+            // not registered: "register now?" No, "abort the update?" Yes, then the note; the check refuses
+            var answers = new System.Collections.Generic.Queue<DialogResult>(new[] { DialogResult.No, DialogResult.Yes, DialogResult.OK });
+            using (var timer = new System.Windows.Forms.Timer { Interval = 300 })
+            {
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().LastOrDefault()?.Invoke(new Action(() =>
+                    { if (answers.Count > 0) Application.OpenForms[Application.OpenForms.Count - 1].DialogResult = answers.Dequeue(); }));
+                timer.Start();
+                Assert.False(new OnlineRegistrationChecker().CanProceed(lohn));
+            }
+            Assert.Empty(answers);
             Assert.Equal(DownloadItemMethod.MethodInstallationService, items.Single(i => i.Section == "BH2").DownloadMethod);
 
             manager.Download(items, new ContextMode(IntPtr.Zero, false));

@@ -43,7 +43,7 @@ namespace InternetUpdate.Tests
             foreach (var product in new[] { "testbh", "testlohn", "testrules" })
                 Write(product + "/" + product + ".ldc", "[Header]\nSource=Legacy\n");
             Write("testlohn/version.txt", "1.0.0.0");
-            Write("lohn/lohn.reg", "[Reg]\nStatus=1\n");
+            Write("lohn/lohn.reg", "[Reg]\nStatus=0\n");
             Write("feeds/test.feed", "<LxFeeds><LxFeed id=\"77\"><Url>" + Server + "feeds/news.xml</Url><Destination dir=\"" + Path.Combine(Root, "news") + "\" /></LxFeed></LxFeeds>");
 
             var lm = Registry.LocalMachine;
