@@ -47,18 +47,20 @@ namespace UpdateManager.Tests
         [Fact]
         public void TrayProgramFindsDownloadsAndInstallsTheUpdatesInAutomaticMode()
         {
-            // the service installs Buchhalter 27.2; Lohn's setup writes its version
+            // the service installs Buchhalter 27.2; Lohn is not registered, so its update is left to the update window
             Run("AutomaticInstall", program =>
-                Assert.True(Sample.WaitFor(() => Store.Contains("version=\"27.2.0.0\"") && LohnVersion == "27.1.0.0", 90), "updates installed"));
+                Assert.True(Sample.WaitFor(() => Store.Contains("code=\"6f1c2a3b-4d5e-4f60-8a71-92b3c4d5e6f7\" version=\"27.2.0.0\""), 90), "Buchhalter update installed"));
+            Assert.False(Directory.Exists(Path.Combine(Sample.Home, "Lohn/download")));
+            Assert.Equal("27.0.0.0", LohnVersion);
         }
 
         [Fact]
         public void DownloadOnlyModeDownloadsTheUpdatesAndInstallsNothing()
         {
-            string package = Path.Combine(Sample.Home, "Lohn/download/lohn_2027_1/setup.sh");
+            string package = Path.Combine(Sample.Home, "Buchhalter/download/buchhalter_2027_2.zip");
             Run("DownloadOnly", program =>
             {
-                Assert.True(Sample.WaitFor(() => File.Exists(package), 90), "Lohn update downloaded and unpacked");
+                Assert.True(Sample.WaitFor(() => File.Exists(package), 90), "Buchhalter update downloaded");
                 Thread.Sleep(3000);
             });
             Assert.Contains("version=\"27.1.0.0\"", Store);

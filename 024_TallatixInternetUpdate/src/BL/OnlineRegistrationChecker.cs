@@ -148,7 +148,7 @@ namespace Tallatix.InternetUpdate.BL
         /// in the Reg section is something other than "0". A missing file therefore means not
         /// registered.
         /// </summary>
-        private bool IsProductRegistered(IDownloadItem item)
+        internal bool IsProductRegistered(IDownloadItem item)
         {
 
             string regFilename = item.OnlineRegFile;
@@ -177,7 +177,7 @@ namespace Tallatix.InternetUpdate.BL
         /// Registration is required only when ShowDlg in the item's section of its LDC file is "1".
         /// A null item never requires it.
         /// </summary>
-        private bool IsOnlineRegistrationRequired(IDownloadItem item)
+        internal bool IsOnlineRegistrationRequired(IDownloadItem item)
         {
 
             if (item != null)

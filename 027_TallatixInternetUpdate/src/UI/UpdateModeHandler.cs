@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Hmg.Core.Diagnostics.Logging;
 using Tallatix.InternetUpdate.BL;
 using Tallatix.InternetUpdate.BL.Configuration;
@@ -39,7 +40,11 @@ namespace Tallatix.InternetUpdate.UI
                 return;
             }
 
-            var available = _downloadManager.GetDownloadItemsWithState(DOWNLOAD_ITEM_STATE.STATE_AVAILABLE);
+            // An update of a product that must be registered first is left to the update window,
+            // whose download asks for the registration; nobody is asked here.
+            var checker = new OnlineRegistrationChecker();
+            var available = _downloadManager.GetDownloadItemsWithState(DOWNLOAD_ITEM_STATE.STATE_AVAILABLE)
+                .Where(item => !checker.IsOnlineRegistrationRequired(item) || checker.IsProductRegistered(item)).ToList();
             if (available.Count > 0)
             {
                 _autoDownloadRunning = true;
