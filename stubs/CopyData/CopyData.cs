@@ -15,18 +15,15 @@ namespace Tallatix.InternetUpdate.Communication
 {
     public class DataReceivedEventArgs : EventArgs
     {
-        public DataReceivedEventArgs(string channelName, object data, DateTime sent)
+        public DataReceivedEventArgs(string channelName, object data)
         {
             ChannelName = channelName;
             Data = data;
-            Sent = sent;
         }
 
         public string ChannelName { get; private set; }
 
         public object Data { get; private set; }
-
-        public DateTime Sent { get; private set; }
     }
 
     public class CopyData : NativeWindow, IDisposable
@@ -98,11 +95,6 @@ namespace Tallatix.InternetUpdate.Communication
             _owner = owner;
         }
 
-        public int Count
-        {
-            get { return _channels.Count; }
-        }
-
         /// <summary>A channel not joined by Add can still send; it receives nothing.</summary>
         public CopyDataChannel this[string channelName]
         {
@@ -119,16 +111,6 @@ namespace Tallatix.InternetUpdate.Communication
             _channels.Add(channelName, channel);
             _owner.StartListening();
             return channel;
-        }
-
-        public void Remove(string channelName)
-        {
-            CopyDataChannel channel;
-            if (_channels.TryGetValue(channelName, out channel))
-            {
-                channel.Dispose();
-                _channels.Remove(channelName);
-            }
         }
 
         public void Clear()
@@ -164,11 +146,6 @@ namespace Tallatix.InternetUpdate.Communication
                 _inbox = Path.Combine(ChannelFolder, Process.GetCurrentProcess().Id.ToString());
                 Directory.CreateDirectory(_inbox);
             }
-        }
-
-        public string ChannelName
-        {
-            get { return _channelName; }
         }
 
         private string ChannelFolder
@@ -223,9 +200,8 @@ namespace Tallatix.InternetUpdate.Communication
                 {
                     data = new BinaryFormatter().Deserialize(stream);
                 }
-                DateTime sent = File.GetLastWriteTime(file);
                 File.Delete(file);
-                _owner.OnDataReceived(new DataReceivedEventArgs(_channelName, data, sent));
+                _owner.OnDataReceived(new DataReceivedEventArgs(_channelName, data));
             }
         }
 
