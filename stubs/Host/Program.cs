@@ -19,7 +19,7 @@ namespace Host
                 Console.WriteLine("Host <verb> [args]; verbs: " + string.Join(", ", verbs.Select(m => m.Name).OrderBy(n => n)));
                 return 2;
             }
-            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            Console.OutputEncoding = new System.Text.UTF8Encoding(false);
             return (int)verb.Invoke(null, new object[] { args.Skip(1).ToArray() });
         }
     }
