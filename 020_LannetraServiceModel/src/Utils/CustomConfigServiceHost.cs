@@ -91,10 +91,11 @@ namespace Lannetra.ServiceModel.Utils
             ServiceModelSectionGroup serviceModel = ServiceModelSectionGroup.GetSectionGroup(appConfig);
 
             bool configured = false;
+            // Mono leaves ConfigurationName empty here: there the service type's full name stands for it.
+            string configurationName = string.IsNullOrEmpty(this.Description.ConfigurationName) ? this.Description.ServiceType.FullName : this.Description.ConfigurationName;
 			foreach (ServiceElement service in serviceModel.Services.Services)
             {
-                // Mono leaves ConfigurationName empty here, so the service type's full name matches too.
-                if (!configured && (service.Name == this.Description.ConfigurationName || service.Name == this.Description.ServiceType.FullName))
+                if (!configured && service.Name == configurationName)
 				{
 					if (Type.GetType("Mono.Runtime") != null)
 					{
