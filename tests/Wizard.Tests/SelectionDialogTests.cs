@@ -6,17 +6,13 @@ using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Tallatix.Garmevo.Qw2TaxmanUI;
 using Xunit;
+using static Wizard.Tests.WizardTests;
 
 namespace Wizard.Tests
 {
     public class SelectionDialogTests
     {
         private static readonly string SampleXml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "buchungen.xml"));
-
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).Single();
-        }
 
         private static void Click(Control control)
         {
@@ -99,17 +95,7 @@ namespace Wizard.Tests
             bool stayedOpen = false;
             int status = Show(new SelectionDialog(), SampleXml, form =>
             {
-                var answer = new Timer { Interval = 200 };
-                answer.Tick += (s, e) =>
-                {
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().Name.Contains("MessageBox"));
-                    if (box != null)
-                    {
-                        answer.Stop();
-                        box.DialogResult = DialogResult.OK;
-                    }
-                };
-                answer.Start();
+                AnswerMessageBox(DialogResult.OK);
                 Find<Button>(form, "btnOK").PerformClick();
                 stayedOpen = form.Visible && form.DialogResult == DialogResult.None;
                 Find<Button>(form, "btnCancel").PerformClick();

@@ -45,38 +45,31 @@ namespace Wizard.Tests
             }
         }
 
-        private class Bar : NavigationBar
-        {
-            public void Click(int index)
-            {
-                // The middle of item <index>: items are 46 pixels apart below a 4 pixel padding.
-                var args = new MouseEventArgs(MouseButtons.Left, 1, 60, 4 + 46 * index + 20, 0);
-                OnMouseMove(args);
-                OnMouseDown(args);
-                OnMouseUp(args);
-            }
-
-            public void Key(Keys key)
-            {
-                OnKeyDown(new KeyEventArgs(key));
-            }
-        }
-
-        private static T Find<T>(Control parent, string name) where T : Control
+        internal static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        private static void ClickBar(Control wizard, int index)
+        private static void Raise(NavigationBar bar, string method, EventArgs args)
         {
-            var bar = Find<NavigationBar>(wizard, "_navigationBar");
+            typeof(NavigationBar).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bar, new object[] { args });
+        }
+
+        private static void Click(NavigationBar bar, int index)
+        {
+            // The middle of item <index>: items are 46 pixels apart below a 4 pixel padding.
             var args = new MouseEventArgs(MouseButtons.Left, 1, 60, 4 + 46 * index + 20, 0);
             foreach (var method in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
-                typeof(NavigationBar).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bar, new object[] { args });
+                Raise(bar, method, args);
+        }
+
+        private static void ClickBar(Control wizard, int index)
+        {
+            Click(Find<NavigationBar>(wizard, "_navigationBar"), index);
         }
 
         /// <summary>Answers the next message box with the given result, from inside its modal loop.</summary>
-        private static void AnswerMessageBox(DialogResult answer)
+        internal static void AnswerMessageBox(DialogResult answer)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -153,7 +146,7 @@ namespace Wizard.Tests
         {
             using (var form = new Form { ClientSize = new Size(200, 300) })
             {
-                var bar = new Bar { Dock = DockStyle.Fill };
+                var bar = new NavigationBar { Dock = DockStyle.Fill };
                 foreach (var text in new[] { "Start", "Konto", "Gesperrt", "Beleg" })
                     bar.Items.Add(new NavigationBarItem(text));
                 bar.Items[3].Enabled = false;
@@ -164,14 +157,14 @@ namespace Wizard.Tests
                 form.Show();
 
                 Assert.True(bar.SelectItem(0));
-                bar.Click(1);
+                Click(bar, 1);
                 Assert.Equal(1, bar.ActiveItemIndex);
                 Assert.True(bar.Items[0].Visited);
-                bar.Key(Keys.Down);
+                Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Down));
                 Assert.Equal(1, bar.ActiveItemIndex);
-                bar.Click(3);
+                Click(bar, 3);
                 Assert.Equal(1, bar.ActiveItemIndex);
-                bar.Key(Keys.Up);
+                Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Up));
                 Assert.Equal(0, bar.ActiveItemIndex);
                 Assert.Equal(new[] { 0, 1, 0 }, selected);
                 form.Close();
