@@ -30,7 +30,7 @@ namespace Lannetra.Common.UI.ProgressBar
         void Close();
 
         /// <summary>
-        /// Opens the window on a separate thread and returns without waiting for it.
+        /// Opens the window on a separate thread and returns once it exists, without waiting for it to close.
         /// </summary>
         void Show();
 

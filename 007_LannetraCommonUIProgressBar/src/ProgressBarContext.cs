@@ -182,8 +182,8 @@ namespace Lannetra.Common.UI.ProgressBar
 
         private void ProgBar_HandleCreated(object sender, EventArgs e)
         {
-            // Paired with the locked read in Dispose so the flag set on the dialog thread is seen
-            // by the disposing thread.
+            // Paired with the locked read in WaitForDialog so the flag set on the dialog thread is
+            // seen by the waiting thread.
             lock (_threadLock)
             {
                 _dialogInitialized = true;
