@@ -2,7 +2,7 @@
 //   GET  <path>   the file, with Date, Last-Modified and ETag; 304 when If-None-Match or If-Modified-Since
 //                 show the client's copy is current. A file "<path>.fail" holding "<status> <count>" makes the
 //                 next <count> requests of <path> answer <status> (e.g. "503 2" to exercise the client's retry).
-//   POST <path>   stores the body under <folder>/uploads/ (feedback upload, tracking).
+//   POST <path>   stores the body under <folder>/uploads/ (feedback upload).
 // Usage: UpdateServer <folder> [port]   (default port 8765); each request is logged on stdout.
 using System;
 using System.Globalization;
