@@ -24,11 +24,6 @@ namespace Hmg.Core.Diagnostics.Logging
             Write(level, null, null, message, args);
         }
 
-        public void Log(LogLevel level, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(level, null, formatProvider, message, args);
-        }
-
         public void Log(LogLevel level, Exception exception, string message, params object[] args)
         {
             Write(level, exception, null, message, args);
@@ -39,39 +34,9 @@ namespace Hmg.Core.Diagnostics.Logging
             Write(LogLevel.Trace, null, null, message, args);
         }
 
-        public void Trace(IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Trace, null, formatProvider, message, args);
-        }
-
-        public void Trace(Exception exception, string message, params object[] args)
-        {
-            Write(LogLevel.Trace, exception, null, message, args);
-        }
-
-        public void Trace(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Trace, exception, formatProvider, message, args);
-        }
-
-        public void Debug(string message, params object[] args)
-        {
-            Write(LogLevel.Debug, null, null, message, args);
-        }
-
         public void Debug(IFormatProvider formatProvider, string message, params object[] args)
         {
             Write(LogLevel.Debug, null, formatProvider, message, args);
-        }
-
-        public void Debug(Exception exception, string message, params object[] args)
-        {
-            Write(LogLevel.Debug, exception, null, message, args);
-        }
-
-        public void Debug(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Debug, exception, formatProvider, message, args);
         }
 
         public void Info(string message, params object[] args)
@@ -84,16 +49,6 @@ namespace Hmg.Core.Diagnostics.Logging
             Write(LogLevel.Info, null, formatProvider, message, args);
         }
 
-        public void Info(Exception exception, string message, params object[] args)
-        {
-            Write(LogLevel.Info, exception, null, message, args);
-        }
-
-        public void Info(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Info, exception, formatProvider, message, args);
-        }
-
         public void Warn(string message, params object[] args)
         {
             Write(LogLevel.Warn, null, null, message, args);
@@ -102,11 +57,6 @@ namespace Hmg.Core.Diagnostics.Logging
         public void Warn(IFormatProvider formatProvider, string message, params object[] args)
         {
             Write(LogLevel.Warn, null, formatProvider, message, args);
-        }
-
-        public void Warn(Exception exception, string message, params object[] args)
-        {
-            Write(LogLevel.Warn, exception, null, message, args);
         }
 
         public void Warn(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
@@ -129,29 +79,9 @@ namespace Hmg.Core.Diagnostics.Logging
             Write(LogLevel.Error, exception, null, message, args);
         }
 
-        public void Error(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Error, exception, formatProvider, message, args);
-        }
-
         public void Fatal(string message, params object[] args)
         {
             Write(LogLevel.Fatal, null, null, message, args);
-        }
-
-        public void Fatal(IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Fatal, null, formatProvider, message, args);
-        }
-
-        public void Fatal(Exception exception, string message, params object[] args)
-        {
-            Write(LogLevel.Fatal, exception, null, message, args);
-        }
-
-        public void Fatal(Exception exception, IFormatProvider formatProvider, string message, params object[] args)
-        {
-            Write(LogLevel.Fatal, exception, formatProvider, message, args);
         }
 
         private void Write(LogLevel level, Exception exception, IFormatProvider formatProvider, string message, object[] args)
