@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace Tallatix.Common.Exceptions
 {
@@ -7,7 +6,6 @@ namespace Tallatix.Common.Exceptions
     /// Base of the product's exceptions: a message meant for the user and an identifier of the error
     /// (empty unless set; the exception dialogs then show the user message in its place).
     /// </summary>
-    [Serializable]
     public class BaseException : Exception
     {
         public BaseException(string message, Exception innerException)
@@ -17,22 +15,8 @@ namespace Tallatix.Common.Exceptions
             ErrorIdentifier = string.Empty;
         }
 
-        protected BaseException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-            UserMessage = info.GetString("UserMessage");
-            ErrorIdentifier = info.GetString("ErrorIdentifier");
-        }
-
         public string ErrorIdentifier { get; set; }
 
         public string UserMessage { get; set; }
-
-        public override void GetObjectData(SerializationInfo info, StreamingContext context)
-        {
-            base.GetObjectData(info, context);
-            info.AddValue("UserMessage", UserMessage);
-            info.AddValue("ErrorIdentifier", ErrorIdentifier);
-        }
     }
 }

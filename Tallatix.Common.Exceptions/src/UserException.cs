@@ -1,21 +1,14 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace Tallatix.Common.Exceptions
 {
     /// <summary>
     /// An error the user is told about in plain words; the original error is its inner exception.
     /// </summary>
-    [Serializable]
     public class UserException : BaseException
     {
         public UserException(string message, Exception innerException)
             : base(message, innerException)
-        {
-        }
-
-        protected UserException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
         {
         }
     }
