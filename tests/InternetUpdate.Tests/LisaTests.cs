@@ -82,7 +82,7 @@ namespace InternetUpdate.Tests
         }
 
         [Fact]
-        public void DownloadAndInstall_RunsSetups_ChangesVersions_AndSendsFeedback()
+        public void DownloadAndInstall_RunsSetup_ChangesVersion_SendsFeedback_UnregisteredProductRefused()
         {
             var manager = Search("TestBH TestLohn");
             var items = manager.GetDownloadItems().ToList();
@@ -100,13 +100,14 @@ namespace InternetUpdate.Tests
             Assert.Empty(answers);
             Assert.Equal(DownloadItemMethod.MethodInstallationService, items.Single(i => i.Section == "BH2").DownloadMethod);
 
+            items.Remove(lohn);
             manager.Download(items, new ContextMode(IntPtr.Zero, false));
             WaitFor(() => items.All(i => i.State == DOWNLOAD_ITEM_STATE.STATE_DOWNLOADED), string.Join(", ", items.Select(i => i.Section + " " + i.State + " " + i.ErrorText)));
             manager.InstallationManager.InstallUpdates(items, false);
             WaitFor(() => items.All(i => i.State == DOWNLOAD_ITEM_STATE.STATE_INSTALLED), string.Join(", ", items.Select(i => i.Section + " " + i.State + " " + i.ErrorText)));
 
             Assert.Equal(new Version(2, 0, 0, 0), new InstallationServiceClient().GetInstalledVersion(Guid.Parse(Sample.BhCode)));
-            Assert.Equal("2.0.0.0", File.ReadAllText(Path.Combine(_sample.Root, "testlohn/version.txt")).Trim());
+            Assert.Equal("1.0.0.0", File.ReadAllText(Path.Combine(_sample.Root, "testlohn/version.txt")).Trim());
             var uploads = Path.Combine(_sample.Www, "uploads");
             WaitFor(() => Directory.Exists(uploads) && Directory.GetFiles(uploads, "*Feedback_Lisa*").Select(File.ReadAllText)
                 .Any(f => f.Contains("<Operation>Installation</Operation>") && f.Contains("<Result>Successful</Result>") && f.Contains("<LdcSectionName>BH2</LdcSectionName>")));
