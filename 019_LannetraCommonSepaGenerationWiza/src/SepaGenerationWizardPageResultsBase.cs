@@ -14,7 +14,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
     /// Base of the result pages: a master-detail grid of one result list (owners, then their bank rows), with
     /// check boxes where the rows can be marked for saving, and print and Excel export of the list.
     /// </summary>
-    public class SepaGenerationWizardPageResultsBase : SepaGenerationWizardPageBase
+    public abstract class SepaGenerationWizardPageResultsBase : SepaGenerationWizardPageBase
     {
         private readonly OwnerListContentType _contentType;
         private readonly bool _checkable;
@@ -24,11 +24,6 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         private GridControl _gridControl;
         private Button _btn_print;
         private Button _btn_export;
-
-        public SepaGenerationWizardPageResultsBase()
-            : this(OwnerListContentType.None, false, string.Empty, string.Empty)
-        {
-        }
 
         protected SepaGenerationWizardPageResultsBase(OwnerListContentType contentType, bool checkable, string title, string subtitle)
         {
@@ -44,18 +39,10 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             get { return _ownerCollection; }
         }
 
-        protected virtual bool ShowCorrectedValues
-        {
-            get { return false; }
-        }
-
         /// <summary>
         /// The manager's list this page shows.
         /// </summary>
-        protected virtual ReadOnlyCollection<IBankItem> BankList
-        {
-            get { return new ReadOnlyCollection<IBankItem>(new List<IBankItem>()); }
-        }
+        protected abstract ReadOnlyCollection<IBankItem> BankList { get; }
 
         public override void InitializePage()
         {
@@ -151,7 +138,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
                 bankDataView.Columns.AddVisible(column.Split('|')[0], column.Split('|')[1]).OptionsColumn.AllowEdit = false;
             }
 
-            if (ShowCorrectedValues)
+            if (_contentType == OwnerListContentType.Corrected)
             {
                 bankDataView.Columns.AddVisible("CorrectedIban", "Korrigierte IBAN").OptionsColumn.AllowEdit = false;
                 bankDataView.Columns.AddVisible("CorrectedBic", "Korrigierte BIC").OptionsColumn.AllowEdit = false;

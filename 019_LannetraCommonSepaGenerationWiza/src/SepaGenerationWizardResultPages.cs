@@ -48,11 +48,6 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         {
         }
 
-        protected override bool ShowCorrectedValues
-        {
-            get { return true; }
-        }
-
         protected override ReadOnlyCollection<IBankItem> BankList
         {
             get { return WizardForm.SepaBankDataManager.BankListIbanBicCorrectedResult; }
