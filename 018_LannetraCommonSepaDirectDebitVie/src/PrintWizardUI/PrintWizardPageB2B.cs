@@ -1,7 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
 using Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel;
 
 namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardUI
@@ -9,56 +5,12 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardUI
     /// <summary>
     /// Prints the B2B direct debit mandate form for the selected mandates.
     /// </summary>
-    internal class PrintWizardPageB2B : PrintWizardPageBase
+    internal class PrintWizardPageB2B : PrintWizardMandatePage
     {
-        private readonly PrintB2BViewModel _viewModel;
-        private readonly IContainer components = new Container();
-        private readonly BindingSource bindingSource;
-        private readonly BindingSource rowsSource;
-
         internal PrintWizardPageB2B(PrintB2BViewModel viewModel)
+            : base("Firmenlastschrift", viewModel, viewModel.LoadData, () => viewModel.MandateCollection,
+                ("Mandatsformular drucken", viewModel.ExportToWordTemplate))
         {
-            _viewModel = viewModel;
-            bindingSource = new BindingSource(components) { DataSource = viewModel };
-            rowsSource = new BindingSource(components);
-
-            Name = "PrintWizardPageB2B";
-            Font = new Font("Tahoma", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Size = new Size(765, 650);
-            labelTitle.Text = "Firmenlastschrift";
-            labelSubtitle.DataBindings.Add(new Binding("Text", bindingSource, "HeaderDescriptionText", true));
-            labelSubtitle.Size = new Size(749, 50);
-            GridPageControls.AddText(this, bindingSource, "PageDescriptionText1", new Rectangle(15, 90, 735, 35));
-            GridPageControls.AddText(this, bindingSource, "PageDescriptionText2", new Rectangle(15, 125, 735, 20));
-            GridPageControls.AddSelectAll(this, bindingSource, new Point(15, 150));
-            GridPageControls.AddGrid(this, rowsSource, new Rectangle(15, 175, 735, 425),
-                "Selected:", "MandateNumber:Mandatsreferenz", "Status:Status", "ContactNumber:Kd.-Nr.", "CompanyName:Firma",
-                "FirstName:Vorname", "LastName:Name", "CreatedDate:Erstellt am", "PrintStatus:Druckstatus");
-            GridPageControls.AddButton(this, "Mandatsformular drucken", new Point(15, 610), bindingSource, "HasMandateListSelectedEntries", (sender, e) => Export(_viewModel.ExportToWordTemplate));
-            BindingSupport.Attach(this, bindingSource, null);
-        }
-
-        protected override void OnSetActive(EventArgs e)
-        {
-            _viewModel.LoadData();
-            rowsSource.DataSource = _viewModel.MandateCollection;
-        }
-
-        private void Export(Action export)
-        {
-            export();
-            rowsSource.ResetBindings(false);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                _viewModel.Dispose();
-                components.Dispose();
-            }
-
-            base.Dispose(disposing);
         }
     }
 }
