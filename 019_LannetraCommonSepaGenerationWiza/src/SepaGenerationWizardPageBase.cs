@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using DDBAC.Net.IbanKonverter;
+using Lannetra.Common.Sepa.DataExchangeContainer.Interfaces;
 using Tallatix.WizardFramework;
 
 namespace Lannetra.Common.Sepa.GenerationWizard
@@ -36,6 +39,28 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             // Set only here; derived pages run their own setup first and then call this, so
             // Initialized turns true only after the whole page is set up.
             _initialized = true;
+        }
+
+        /// <summary>
+        /// The owner list of the given bank items, with the converter's corrected IBAN/BIC where there are some.
+        /// </summary>
+        protected GridViewOwnerCollection CreateOwnerCollection(IList<IBankItem> bankList, OwnerListContentType contentType)
+        {
+            var ownerCollection = new GridViewOwnerCollection(bankList, contentType);
+            foreach (GridViewOwnerItem owner in ownerCollection)
+            {
+                foreach (GridViewBankDataItem item in owner.BankDataList)
+                {
+                    IBACIbanKonverterResponse corrected = WizardForm.SepaBankDataManager.GetCorrectedIbanBic(item.BankItem);
+                    if (corrected != null)
+                    {
+                        item.CorrectedIban = corrected.Iban;
+                        item.CorrectedBic = corrected.Bic;
+                    }
+                }
+            }
+
+            return ownerCollection;
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
-using DDBAC.Net.IbanKonverter;
 using DevExpress.XtraGrid;
 using Lannetra.Common.Sepa.DataExchangeContainer.Interfaces;
 
@@ -49,20 +48,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             // Built once, so the ticks stay when the user comes back to the page.
             if (!Initialized)
             {
-                _ownerCollection = new GridViewOwnerCollection(BankList, _contentType);
-                foreach (GridViewOwnerItem owner in _ownerCollection)
-                {
-                    foreach (GridViewBankDataItem item in owner.BankDataList)
-                    {
-                        IBACIbanKonverterResponse corrected = WizardForm.SepaBankDataManager.GetCorrectedIbanBic(item.BankItem);
-                        if (corrected != null)
-                        {
-                            item.CorrectedIban = corrected.Iban;
-                            item.CorrectedBic = corrected.Bic;
-                        }
-                    }
-                }
-
+                _ownerCollection = CreateOwnerCollection(BankList, _contentType);
                 _gridControl.DataSource = _ownerCollection;
                 _cb_checkAll.Checked = _checkable && _ownerCollection.CalculateCheckedBankItemsCount() > 0;
             }

@@ -69,10 +69,10 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             SepaBankDataManager manager = WizardForm.SepaBankDataManager;
             return new List<GridViewOwnerCollection>
             {
-                new GridViewOwnerCollection(manager.BankListGeneratedAndSavedData, OwnerListContentType.ClearAndSaved),
-                new GridViewOwnerCollection(manager.BankListGeneratedButNotSavedData, OwnerListContentType.ClearButNotSaved),
-                new GridViewOwnerCollection(manager.BankListCorrectedAndSavedData, OwnerListContentType.CorrectedAndSaved),
-                new GridViewOwnerCollection(manager.BankListCorrectedButNotSavedData, OwnerListContentType.CorrectedButNotSaved)
+                CreateOwnerCollection(manager.BankListGeneratedAndSavedData, OwnerListContentType.ClearAndSaved),
+                CreateOwnerCollection(manager.BankListGeneratedButNotSavedData, OwnerListContentType.ClearButNotSaved),
+                CreateOwnerCollection(manager.BankListCorrectedAndSavedData, OwnerListContentType.CorrectedAndSaved),
+                CreateOwnerCollection(manager.BankListCorrectedButNotSavedData, OwnerListContentType.CorrectedButNotSaved)
             };
         }
 

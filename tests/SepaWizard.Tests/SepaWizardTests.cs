@@ -135,6 +135,7 @@ namespace SepaWizard.Tests
         public void WizardRefusesNextUntilConditionsReadThenRunsToTheEndAndStoresTheStatistics()
         {
             string transferText = null;
+            string[] summaryCorrected = null;
             Exception failure = null;
             using (var form = new SepaGenerationWizardForm("Standard", "LFO"))
             {
@@ -168,6 +169,9 @@ namespace SepaWizard.Tests
                         transferText = form.SelectedPage.Controls.Find("_lb_DataTransfer", true)[0].Text;
                         Assert.True(form.Select(7));
                         Assert.True(form.Select(8));
+                        // The lists the summary prints and exports: "Korrigierte und nicht übernommene" with the converter's values.
+                        var lists = (IList<GridViewOwnerCollection>)form.SelectedPage.GetType().GetMethod("CreateOwnerLists", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.SelectedPage, null);
+                        summaryCorrected = lists[3].SelectMany(owner => owner.BankDataList).Select(item => item.Accountholder + " " + item.CorrectedIban).ToArray();
                         ((Button)form.Controls.Find("_buttonSave", true)[0]).PerformClick();
                     }
                     catch (Exception ex)
@@ -181,6 +185,7 @@ namespace SepaWizard.Tests
 
             Assert.Null(failure);
             Assert.Contains("Es wurden keine generierten Datensätze zur Übernahme ausgewählt.", transferText);
+            Assert.Contains("Papier Schulz OHG DE69200411330000004711", summaryCorrected);
             var stored = new SepaCompanyInfoDataProvider(DataFolder).GetById("7d3c1a52-0000-4000-8000-000000000001", false);
             Assert.Equal(DateTime.Today, stored.LastChecked.Date);
             Assert.Equal(4, stored.SepaRecords);
