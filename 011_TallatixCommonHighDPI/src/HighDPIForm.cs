@@ -44,8 +44,9 @@ namespace Tallatix.Common.HighDPI {
                     foreach (Control ctrl in this.Controls)
                     {
                         // Only direct children are scaled here; a grid nested inside a panel is
-                        // not found by the grid finder.
-                        ctrl.Scale(AutoScaleFactor);
+                        // not found by the grid finder. Mono scales the children itself once
+                        // AutoScaleMode is Dpi (when layout resumes), so it is not done twice there.
+                        if (System.Type.GetType("Mono.Runtime") == null) ctrl.Scale(AutoScaleFactor);
                         if (this.GridsFinderActive)
                         {
                             DataGridView grid = ctrl as DataGridView;

@@ -1346,6 +1346,9 @@ namespace Tallatix.WizardFramework
 		public WizardForm()
 		{
 			InitializeComponent();
+			// Mono raises the closing events already when the Abort button sets DialogResult on a modal form,
+			// and again for Close() in OnWizardCancel; without the DialogResult there Abort asks once.
+			if (Type.GetType("Mono.Runtime") != null) this._buttonAbort.DialogResult = System.Windows.Forms.DialogResult.None;
 
 			// Double buffering limits flicker when pages are swapped.
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);

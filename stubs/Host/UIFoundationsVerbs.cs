@@ -55,19 +55,24 @@ namespace Host
         /// <summary>Host HighDpi value...: scales and unscales each value, then lays out a HighDPIForm designed at 96 DPI and prints its child's bounds.</summary>
         public static int HighDpi(string[] args)
         {
-            HighDPIHelper dpi = HighDPIHelper.GetInstance();
-            Console.WriteLine("DPI " + dpi.GetDPIX() + " x " + dpi.GetDPIY());
-            foreach (string arg in args)
-            {
-                int value = int.Parse(arg);
-                Console.WriteLine(value + ": ScaleX " + dpi.ScaleX(value) + ", ScaleY " + dpi.ScaleY(value) + ", UnscaleX " + dpi.UnscaleX(value) + ", UnscaleY " + dpi.UnscaleY(value));
-            }
             using (HighDPIForm form = new HighDPIForm())
             {
                 form.Text = "HighDPIForm";
                 Button button = new Button { Text = "120 x 30 at (10, 10)", Bounds = new Rectangle(10, 10, 120, 30) };
                 form.Controls.Add(button);
-                form.Shown += (s, e) => { Console.WriteLine("form: button " + button.Bounds + ", " + form.AutoScaleMode + " " + form.CurrentAutoScaleDimensions); };
+                // As a host, the helper is called once a window is up: under Mono the window opens the display,
+                // which the helper's screen Graphics would otherwise open itself (and that fails at times under load).
+                form.Shown += (s, e) =>
+                {
+                    HighDPIHelper dpi = HighDPIHelper.GetInstance();
+                    Console.WriteLine("DPI " + dpi.GetDPIX() + " x " + dpi.GetDPIY());
+                    foreach (string arg in args)
+                    {
+                        int value = int.Parse(arg);
+                        Console.WriteLine(value + ": ScaleX " + dpi.ScaleX(value) + ", ScaleY " + dpi.ScaleY(value) + ", UnscaleX " + dpi.UnscaleX(value) + ", UnscaleY " + dpi.UnscaleY(value));
+                    }
+                    Console.WriteLine("form: button " + button.Bounds + ", " + form.AutoScaleMode + " " + form.CurrentAutoScaleDimensions);
+                };
                 Timer timer = new Timer { Interval = 3000 };
                 timer.Tick += (s, e) => form.Close();
                 timer.Start();

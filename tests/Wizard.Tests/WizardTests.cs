@@ -142,6 +142,47 @@ namespace Wizard.Tests
         }
 
         [Fact]
+        public void AbortInTheDialogAsksOnceAndCancelStaysInTheWizard()
+        {
+            using (var wizard = new Wizard())
+            {
+                var page = new Page("Angaben");
+                wizard.Add(page.Title, page, "p0");
+                wizard.SelectedItemIndex = 0;
+                wizard.Change();
+                int prompts = 0;
+                bool stayed = false;
+                var answer = DialogResult.Cancel;
+                Form last = null;
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().Name.Contains("MessageBox"));
+                    if (box != null && box != last)
+                    {
+                        last = box;
+                        prompts++;
+                        box.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                wizard.Shown += (s, e) =>
+                {
+                    var abort = Find<Button>(wizard, "_buttonAbort");
+                    abort.PerformClick();
+                    stayed = wizard.Visible && prompts == 1;
+                    answer = DialogResult.No;
+                    abort.PerformClick();
+                };
+
+                Assert.Equal(DialogResult.Cancel, wizard.ShowDialog());
+                timer.Stop();
+                Assert.True(stayed);
+                Assert.Equal(2, prompts);
+            }
+        }
+
+        [Fact]
         public void NavigationBarSelectsByMouseKeyboardAndCode()
         {
             using (var form = new Form { ClientSize = new Size(200, 300) })
