@@ -1,6 +1,7 @@
 // Stand-in for the WebBrowser ActiveX control (AxSHDocVw.AxWebBrowser over SHDocVw): Mono has no browser control.
 // Navigate shows the text of the page (a local file or an http page; the markup left out) and a link that opens
-// the page with the desktop's opener; printing prints that text.
+// the page with the desktop's opener; printing prints that text. A page that can't be loaded shows its failure as
+// the text, as a browser shows its error page; Navigate does not throw.
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -59,17 +60,24 @@ namespace AxSHDocVw
             _url = url;
             string html;
             Uri uri;
-            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+            try
             {
-                using (var client = new WebClient())
+                if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                 {
-                    client.Encoding = System.Text.Encoding.UTF8;
-                    html = client.DownloadString(uri);
+                    using (var client = new WebClient())
+                    {
+                        client.Encoding = System.Text.Encoding.UTF8;
+                        html = client.DownloadString(uri);
+                    }
+                }
+                else
+                {
+                    html = File.ReadAllText(uri != null && uri.IsFile ? uri.LocalPath : url);
                 }
             }
-            else
+            catch (Exception ex) when (ex is WebException || ex is IOException)
             {
-                html = File.ReadAllText(uri != null && uri.IsFile ? uri.LocalPath : url);
+                html = WebUtility.HtmlEncode(ex.Message);
             }
             _text.Text = ToText(html);
             _open.Text = url;

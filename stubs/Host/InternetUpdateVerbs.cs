@@ -84,6 +84,23 @@ namespace Host
             return 0;
         }
 
+        /// <summary>LisaShow &lt;lxinstalliert&gt; [processToClose] [brandless]: ILisa.ShowLisa(true, …) starts the update runner.</summary>
+        public static int LisaShow(string[] args)
+        {
+            ILisa lisa = CreateLisa();
+            try
+            {
+                bool started = lisa.ShowLisa(true, args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : null, args.Length > 2 && args[2] == "brandless");
+                Console.WriteLine("ShowLisa: " + started);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Fehler: " + ex.Message);
+                return 1;
+            }
+        }
+
         /// <summary>LisaOnline [statusUrl]: ILisaUpdates.IsOnline and UpdateModeLisa, the proxy configuration.</summary>
         public static int LisaOnline(string[] args)
         {

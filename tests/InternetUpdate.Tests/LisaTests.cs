@@ -137,6 +137,22 @@ namespace InternetUpdate.Tests
         }
 
         [Fact]
+        public void ShowLisa_StartsTheRunnerFromTheProgFolderWithItsArguments()
+        {
+            ILisa lisa = new LisaImplementation();
+            using (var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Tallatix\Gemeinsame Dateien\Update Manager\Verzeichnisse"))
+                k.DeleteValue("Prog", false);
+            Assert.Contains("Prog' existiert nicht", Assert.Throws<InvalidOperationException>(() => lisa.ShowLisa(true, "x", null, false)).Message);
+
+            using (var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Tallatix\Gemeinsame Dateien\Update Manager\Verzeichnisse"))
+                k.SetValue("Prog", AppDomain.CurrentDomain.BaseDirectory);
+            string lxinstalliert = "/opt/tallatix;Test" + Guid.NewGuid().ToString("N");
+            Assert.True(lisa.ShowLisa(true, lxinstalliert, "Host", true));
+            var log = Path.Combine(Path.GetTempPath(), "Tallatix.Lisa.LisaRunner.log");
+            WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("/lxinstalliert=" + lxinstalliert + Environment.NewLine + "  /brandless" + Environment.NewLine + "  /processtoclose=Host" + Environment.NewLine));
+        }
+
+        [Fact]
         public void Online_StatusAndProxyConfiguration()
         {
             ILisaUpdates lisa = new LisaImplementation();

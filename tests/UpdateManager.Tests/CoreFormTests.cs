@@ -116,6 +116,23 @@ namespace UpdateManager.Tests
         }
 
         [Fact]
+        public void NewsWindowKeepsAnItemMarkedUnread_AndShowsAPageThatFailsAsText()
+        {
+            Ui(() => { ConfigManager.Instance.UpdateMode = UpdateMode.Manual; _core.ParseArgs(new[] { "/search", "/page:News" }); return 0; });
+            var form = Open<FeedForm>();
+            var list = Ui(() => Find<ListView>(form));
+            Assert.True(Sample.WaitFor(() => Ui(() => list.Items.Count) == 2, 60), "news of the feed listed");
+            Func<ListViewItem> row = () => list.Items.Cast<ListViewItem>().Single(i => i.Text == "Update 27.2 steht bereit");
+            Ui(() => row().Selected = true);
+            Ui(() => { Find<Button>(form, "_buttonUnread").PerformClick(); return 0; });
+
+            Assert.True(Ui(() => row().Font.Bold));
+            Assert.False(Ui(() => ((INewsItem)row().Tag).IsRead));
+            Ui(() => Find<MessageControl>(form).HtmlFile = "http://127.0.0.1:8765/feeds/html/fehlt.html");
+            Assert.Contains("(404)", Ui(() => Find<TextBox>(Find<AxWebBrowser>(form)).Text));
+        }
+
+        [Fact]
         public void OptionsWindowKeepsTheUpdateModeAndTheProxySettings()
         {
             Ui(() => { ConfigManager.Instance.UpdateMode = UpdateMode.AutomaticInstall; _core.ParseArgs(new[] { "/page:Config" }); return 0; });

@@ -75,7 +75,7 @@ namespace Tallatix.InternetUpdate.UI
                     item.Font = new Font(_listNews.Font, FontStyle.Bold);
                 }
                 _listNews.Items.Add(item);
-                if (selected != null && newsItem.Guid == selected.Guid)
+                if (selected != null && newsItem.Guid == selected.Guid && newsItem.IsRead)
                 {
                     item.Selected = true;
                 }

@@ -2,7 +2,8 @@
 //   SAMPLE=<this folder> LISA_HOME=/tmp/lisa-sample csharp seed.cs
 // - packs packages/<name>/ into www/pub/<product>/<name>.zip (file modes kept, so setup.sh can run)
 // - copies client/ (local catalogues, registration INI, feed file) to LISA_HOME
-// - writes the registry values that point the update logic at http://127.0.0.1:8765 and at LISA_HOME
+// - writes the registry values that point the update logic at http://127.0.0.1:8765 and at LISA_HOME, and ShowLisa's
+//   program folder (Prog) at the update runner's stand-in stubs/LisaRunner/bin/Debug/net48
 // - writes the installation service's store: Buchhalter 27.1.0.0 installed, no update guarantee model
 LoadAssembly("System.IO.Compression");
 LoadAssembly("System.IO.Compression.FileSystem");
@@ -53,7 +54,7 @@ using (var k = lm.CreateSubKey(@"Software\Tallatix\Gemeinsame Dateien\Update Man
 {
     k.SetValue("Daten", Path.Combine(home, "feeds"));
     k.SetValue("News", Path.Combine(home, "News"));
-    k.SetValue("Prog", Path.Combine(home, "bin"));
+    k.SetValue("Prog", Path.GetFullPath(Path.Combine(sample, "../../LisaRunner/bin/Debug/net48")));
 }
 using (var k = lm.CreateSubKey(@"Software\Tallatix\Installiert\Buchhalter"))
 {
