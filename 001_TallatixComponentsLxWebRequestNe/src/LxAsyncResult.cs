@@ -3,13 +3,14 @@ using System.Threading;
 
 namespace Tallatix.Components.LxWebRequestNet {
 	/// <summary>
-	/// Reports completion at once and has no wait handle; AsyncState returns the request, not the
+	/// Reports completion at once with an already signalled wait handle; AsyncState returns the request, not the
 	/// state passed by the caller.
 	/// </summary>
 	internal class LxAsyncResult : IAsyncResult {
 		
 		private LxHttpWebRequest _request;
 		private AsyncCallback _callback;
+		private readonly ManualResetEvent _waitHandle = new ManualResetEvent(true);
 
 		public LxAsyncResult(LxHttpWebRequest request, AsyncCallback callback) {
 			_request = request;
@@ -21,7 +22,7 @@ namespace Tallatix.Components.LxWebRequestNet {
 		}
 
 		public WaitHandle AsyncWaitHandle {
-			get { return null; }
+			get { return _waitHandle; }
 		}
 
 		public object AsyncState {
