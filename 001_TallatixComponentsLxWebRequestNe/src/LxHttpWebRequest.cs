@@ -141,14 +141,15 @@ namespace Tallatix.Components.LxWebRequestNet
                 this.InitRequest();
             }
 
-            if (Credentials != null)
+            NetworkCredential ncCredentials = Credentials as NetworkCredential;
+            if (ncCredentials != null)
             {
-                _request.UserName = ((NetworkCredential)Credentials).UserName;
-                if (!String.IsNullOrEmpty(((NetworkCredential)Credentials).Domain))
+                _request.UserName = ncCredentials.UserName;
+                if (!String.IsNullOrEmpty(ncCredentials.Domain))
                 {
-                    _request.UserName = ((NetworkCredential)Credentials).Domain + '\\' + _request.UserName;
+                    _request.UserName = ncCredentials.Domain + '\\' + _request.UserName;
                 }
-                _request.Password = ((NetworkCredential)Credentials).Password;
+                _request.Password = ncCredentials.Password;
             }
             if (UserAgent != null)
             {
@@ -211,7 +212,7 @@ namespace Tallatix.Components.LxWebRequestNet
         /// </summary>
         public override Stream GetRequestStream()
         {
-            if (_requestStream == null)
+            if (_requestStream == null || !_requestStream.CanWrite)
             {
                 _requestStream = new MemoryStream();
             }
@@ -270,8 +271,8 @@ namespace Tallatix.Components.LxWebRequestNet
         private static void EndAsyncAction(Object result)
         {
             LxAsyncResult r = result as LxAsyncResult;
-            // A null callback throws NullReferenceException on the worker thread.
-            if (r != null)
+            // A null callback is skipped.
+            if (r != null && r.Callback != null)
             {
                 r.Callback(r);
             }
