@@ -6,12 +6,15 @@ namespace Tallatix.Components.LxWebRequestNet {
 	internal class LxHttpWebRequestCreator : IWebRequestCreate {
 
 		private SerializationInfo _siRequest;
+		private readonly object _siRequestLock = new object();
 
 		public WebRequest Create(Uri uri) {
 
-			this.InitRequest(uri);
+			lock (_siRequestLock) {
+				this.InitRequest(uri);
 
-			return new LxHttpWebRequest(_siRequest, new StreamingContext());
+				return new LxHttpWebRequest(_siRequest, new StreamingContext());
+			}
 		}
 
 		private void InitRequest(Uri uri) {
