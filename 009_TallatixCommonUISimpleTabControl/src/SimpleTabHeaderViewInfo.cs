@@ -161,7 +161,7 @@ namespace Tallatix.Common.UI.SimpleTabControl
                 topLeft.X += info.Bounds.Width;
             }
 
-            topLeft.Y += info.Separator.Width;
+            topLeft.X += info.Separator.Width;
         }
 
         /// <summary>
