@@ -140,14 +140,19 @@ namespace Lannetra.Common.Datev.ImExport
             get { return this._buchungsBetrag; }
             set
             {
-                // Only values below 1 are rejected here. Zero, negatives and fractions such as 0.5
-                // throw, large amounts pass, and the amount is stored unrounded.
-                if(value < 1)
+                // Accepted range is above 0 and below 10000000000. Zero and negatives throw,
+                // fractions such as 0.5 pass, and the amount is stored unrounded.
+                if(value >= 10000000000)
                 {
                     // errorID is set just before each throw in this class. No setter clears it, so
                     // after a later valid assignment it still shows the last failure.
                     errorID = DatevError.Error_1;
                     throw new ArgumentOutOfRangeException("_buchungsBetrag", value, "Buchungsbetrag value is out of range. Should have a maximum of 10 digits!");
+                }
+                if(value <= 0)
+                {
+                    errorID = DatevError.Error_1;
+                    throw new ArgumentOutOfRangeException("_buchungsBetrag", value, "Buchungsbetrag value is out of range. Should have a value greater than 0!");
                 }
                 this._buchungsBetrag = value;
             }

@@ -156,6 +156,9 @@ namespace Datev.Tests
             // Formatversion 2 is allowed for categories 21 and 16 only.
             Assert.Throws<ArgumentOutOfRangeException>(() => Export(e => e.AddHeader(Header(20, 2))));
             Assert.Throws<ArgumentOutOfRangeException>(() => new DatevHeaderCom { DatenKategorie = 44 });
+            // The booking amount takes cents below one and refuses eleven digits.
+            Assert.Equal(0.5, new DatevBookingRecordCom { BuchungsBetrag = 0.5 }.BuchungsBetrag);
+            Assert.Throws<ArgumentOutOfRangeException>(() => new DatevBookingRecordCom { BuchungsBetrag = 10000000000 });
             // A Belegdatum outside the header's period is refused on import.
             var outside = Write("\"EXTF\";300;21;\"Buchungsstapel\";2;;;;;;1001;1;20240101;4;20240101;20240331;;;;;;",
                 "50,50;H;;;;;1000;4930;;3112" + new string(';', 83));
