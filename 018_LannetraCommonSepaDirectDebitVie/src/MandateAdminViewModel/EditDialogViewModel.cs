@@ -106,6 +106,11 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.MandateAdminViewModel
                         {
                             result = "Das Datum der 'Ersten Verwendung' kann nicht nach dem Datum von 'Verwendbar bis' liegen!";
                         }
+                        else
+                        {
+                            string partnerOutput;
+                            _errors.TryRemove(columnName == "FirstUse" ? "Expiration" : "FirstUse", out partnerOutput);
+                        }
                         break;
                 }
 
