@@ -180,6 +180,8 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
             // Replacing the collection raises MandateCollection, and every new item is already
             // wired to OnGridItemChanged by MapToGridDataItem.
             MandateCollection = new ObservableCollection<GridDataItem>(mappedCollection);
+            HasMandateListSelectedEntries = false;
+            SelectAllChecked = false;
         }
         #endregion
         #region private methods
