@@ -57,7 +57,7 @@ namespace Lannetra.ServiceModel.Core
                 // the delete handler.
                 initializeData = createAction.Invoke(tempAppDomain, userData);
             }
-            catch (System.ServiceModel.ServiceActivationException)
+            catch
             {
                 if (tempAppDomain != null)
                 {
@@ -174,6 +174,10 @@ namespace Lannetra.ServiceModel.Core
                 {
                     AppDomain.Unload(appDomain);
                 }
+            }
+            else
+            {
+                AppDomain.Unload(appDomain);
             }
         }
 
