@@ -90,7 +90,7 @@ namespace Lannetra.ServiceModel.Runtime
 			}
 			catch (Exception e)
 			{
-				// Only a load failure disposes the controller. The original exception is kept as
+				// A load failure disposes the controller. The original exception is kept as
 				// the inner exception.
 				FabricController.Dispose();
 				throw new ApplicationLoaderException("Fail to load a service assembly, specified in applicationDescription", e);
@@ -106,12 +106,14 @@ namespace Lannetra.ServiceModel.Runtime
 			}
 			catch (PortNotAvailableException)
 			{
+				FabricController.Dispose();
 				FabricController = null;
 				AdminServiceHostFlags = FabricAdminServiceHostMode.Default;
 				throw;
 			}
 			catch (Exception e)
 			{
+				FabricController.Dispose();
 				FabricController = null;
 				AdminServiceHostFlags = FabricAdminServiceHostMode.Default;
 				throw new AdminServiceStartException("Fail to start the admin service of the ServiceFabricServer.", e);
