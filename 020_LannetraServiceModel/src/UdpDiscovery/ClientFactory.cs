@@ -246,9 +246,14 @@ namespace Lannetra.ServiceModel.UdpDiscovery
         /// <returns>Returns the addresses for the current service.</returns>
         private IEnumerable<EndpointAddress> GetServiceEndpointAddresses(string service)
         {
-            // Read without the lock; services still being discovered or failed are filtered out by
-            // their state.
-            var foundServices = _discoverableServices.Where(s => s.Service == service && s.EndpointAddresses != null && s.EndpointAddresses.Length > 0 &&
+            // Read from a snapshot taken under the lock; services still being discovered or failed
+            // are filtered out by their state.
+            DiscoverableService[] snapshot;
+            lock (_discoverableServicesLock)
+            {
+                snapshot = _discoverableServices.ToArray();
+            }
+            var foundServices = snapshot.Where(s => s.Service == service && s.EndpointAddresses != null && s.EndpointAddresses.Length > 0 &&
                                                                  s.State == DiscoverOperationState.Discovered);
 
             var serviceEndpointAddresses = foundServices.SelectMany(s => s.EndpointAddresses, (s, e) => e);
