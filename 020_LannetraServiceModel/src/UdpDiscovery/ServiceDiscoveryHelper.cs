@@ -107,10 +107,20 @@ namespace Lannetra.ServiceModel.UdpDiscovery
             ThreadPool.QueueUserWorkItem(
                 o => 
                 {
-                    ((List<EndpointAddress>)o).AddRange(DiscoverAddresses(contractTypeName, findFirst)); 
-                    // Setting the event after AddRange makes the wait callback see the completed
-                    // list when it did not time out.
-                    eventWaitHandle.Set();
+                    try
+                    {
+                        ((List<EndpointAddress>)o).AddRange(DiscoverAddresses(contractTypeName, findFirst)); 
+                    }
+                    catch (Exception)
+                    {
+                        // A failed discovery leaves the list empty, so the callback receives no addresses.
+                    }
+                    finally
+                    {
+                        // Setting the event after AddRange makes the wait callback see the completed
+                        // list when it did not time out.
+                        eventWaitHandle.Set();
+                    }
                 }, 
                 endpointAddresses);
         }
