@@ -916,13 +916,15 @@ namespace Tallatix.Common.UI.ABCControl
                 if (!Enabled)
                 {
                     _isSelectable = false;
-                    IsSelected = false;
+                    _isSelected = false;
+                    Invalidate();
                     return;
                 }
                 _isSelectable = value;
                 if (!_isSelectable && _isSelected)
                 {
-                    IsSelected = false;
+                    _isSelected = false;
+                    Invalidate();
                 }
             }
         }
