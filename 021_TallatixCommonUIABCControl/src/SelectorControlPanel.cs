@@ -174,10 +174,10 @@ namespace Tallatix.Common.UI.ABCControl
             Point newLocation = new Point(0,0);
             int oldWidth =0;
 
-            // Lays out the children left to right in Controls order, each after the previous one
+            // Lays out the buttons left to right in list order, each after the previous one
             // plus its own left margin. With margins 3 and widths 50 and 40, the X values are 3
             // and 56 and the panel width is 99.
-            foreach (SelectorButton button in Controls)
+            foreach (SelectorButton button in _buttonList)
             {
                 button.Location = new Point(newLocation.X + button.Margin.Left + oldWidth, newLocation.Y);
                 newLocation = button.Location;
@@ -240,10 +240,13 @@ namespace Tallatix.Common.UI.ABCControl
             get { return _buttonList[index]; }
             set
             {
-                // A null value is ignored. Only the list entry is replaced, and the controls are
-                // not moved.
+                // A null value is ignored. The old button is removed and the new one is inserted
+                // in its place.
                 if (value != null)
-                    _buttonList[index] = value;
+                {
+                    RemoveAt(index);
+                    Insert(index, value);
+                }
             }
         }
         #endregion
