@@ -185,7 +185,6 @@ namespace Tallatix.InternetUpdate.BL.INet
                 logger.Warn(e.StackTrace);
                 Error.ShowErrorMessage(ErrorCode.ErrorInternetThread, "Beim Prüfen auf eine Internetverbindung ist eine Fehler aufgetreten:" + e.Message,
                     "Thread:" + Thread.CurrentThread.Name + "\n" + e.StackTrace);
-                throw;
             }
         }
 
