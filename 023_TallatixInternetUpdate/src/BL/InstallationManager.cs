@@ -299,7 +299,8 @@ namespace Tallatix.InternetUpdate.BL
 
                 Error.ShowErrorMessage(ErrorCode.InstallListError, "Beim Installieren ist ein Fehler aufgetreten:" + ex.Message,
                                  "Thread:" + Thread.CurrentThread.Name + "\n" + ex.StackTrace);
-                throw;
+                if (Error.IsCriticalException(ex))
+                    throw;
             }
             finally
             {
