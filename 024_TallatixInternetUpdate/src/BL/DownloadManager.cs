@@ -684,10 +684,10 @@ namespace Tallatix.InternetUpdate.BL
                     {
                         continue;
                     }
-                    StartAsyncDownload(downloadItem);
-                    // The state is set after the start call, even if the start failed and raised a
-                    // download error.
+                    // The state is set before the start call, so an error or completion raised
+                    // during the start is kept.
                     downloadItem.SetState(DOWNLOAD_ITEM_STATE.STATE_DOWNLOADING);
+                    StartAsyncDownload(downloadItem);
                 }
             }
 
@@ -766,7 +766,7 @@ namespace Tallatix.InternetUpdate.BL
 
                                 if (uri.Scheme == "file")
                                 {
-                                    File.Copy(url, DownloadLDC, true);
+                                    File.Copy(uri.LocalPath, DownloadLDC, true);
                                 }
                                 else
                                 {
@@ -1322,7 +1322,7 @@ namespace Tallatix.InternetUpdate.BL
             if (downloadItem.MSIProductCode == Guid.Empty)
                 return true;
 
-            Version curVersion = _installationService.GetInstalledVersion(downloadItem.MSIProductCode);
+            Version curVersion = InstallationService.GetInstalledVersion(downloadItem.MSIProductCode);
             Version newVersion = new Version(downloadItem.Version);
 
             // An item is excluded when the installed version is already the same or newer. It is
