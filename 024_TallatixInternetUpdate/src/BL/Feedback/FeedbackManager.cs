@@ -223,7 +223,7 @@ namespace Tallatix.InternetUpdate.BL.Feedback
             }
 
             var feedbackFile = Path.Combine(folderName, 
-                                            string.Format("Feedback_Lisa_{0:d/M/yyyy_HH/mm/ss/ff}{1}", DateTime.Now, ".xml"));
+                                            string.Format(Ci, "Feedback_Lisa_{0:d.M.yyyy_HH.mm.ss.ff}{1}", DateTime.Now, ".xml"));
             try
             {
 #pragma warning disable S3358
