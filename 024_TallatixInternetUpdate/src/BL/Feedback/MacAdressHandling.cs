@@ -51,7 +51,7 @@ namespace Tallatix.InternetUpdate.BL.Feedback
         {
             // PhysicalAddress.Parse only accepts dash separated or plain hex, so colons are
             // converted first.
-            macAdress = macAdress.Replace(':', '-');
+            macAdress = macAdress.Replace(':', '-').ToUpperInvariant();
 
             PhysicalAddress physicalAddress = PhysicalAddress.Parse(macAdress);
 
