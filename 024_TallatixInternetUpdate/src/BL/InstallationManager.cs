@@ -529,10 +529,14 @@ namespace Tallatix.InternetUpdate.BL
                         }
                         if (isBlocked)
                         {
-                            // Blocked items are not installed but stay in the list, so the list
-                            // does not become empty and AfterLastInstallation is not raised by
-                            // their completions.
+                            // Blocked items are not installed and are taken out of the list, so
+                            // AfterLastInstallation reports the open applications once it empties.
                             _openApplications.Add(fullTitle);
+                            lock (_installationList)
+                            {
+                                _installationList.Remove(item);
+                            }
+                            CheckAndInformIfNoInstallationAreRunningOrPending();
                         }
                         else
                         {
@@ -1196,12 +1200,12 @@ namespace Tallatix.InternetUpdate.BL
                         }
                         break;
 
-                    // A cancel reported by the service counts as succeeded for the finished event,
-                    // and no feedback is sent.
+                    // A cancel reported by the service is reported as canceled for the finished
+                    // event, and no feedback is sent.
                     case ActionResult.Canceled:
                         {
                             notHotUpdateFeedback = false;
-                            succeeded = true;
+                            canceled = true;
                         }
                         break;
                     // CompleteNoUpdate and unknown results raise no finished event and send no
