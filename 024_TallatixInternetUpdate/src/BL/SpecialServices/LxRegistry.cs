@@ -89,7 +89,7 @@ namespace Tallatix.InternetUpdate.BL.SpecialServices
             // überprüfen, ob KeyValue vorhanden und falls ja: beides kombinieren
             if (arRegistry.Length == 2)
             {
-                return Path.Combine(keyValue, arRegistry[1]);
+                return keyValue == null ? string.Empty : Path.Combine(keyValue, arRegistry[1]);
             }
             else
             {
