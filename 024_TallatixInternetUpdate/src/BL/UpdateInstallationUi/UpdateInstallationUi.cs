@@ -136,8 +136,8 @@ namespace Tallatix.InternetUpdate.BL.UpdateInstallationUi
 		}
 
         /// <summary>
-        /// Does nothing on a null or empty list. Unlike IsInstallationRunning, the running check
-        /// here is outside the try, so exceptions from it reach the caller.
+        /// Does nothing on a null or empty list. The running check goes through
+        /// IsInstallationRunning, so a failure there is treated as "not running".
         /// </summary>
         public void StartPendingInstallations(IList<string> productIds, string applicationName, IWin32Window parentWindowHandle)
         {
@@ -147,7 +147,7 @@ namespace Tallatix.InternetUpdate.BL.UpdateInstallationUi
                 return;
             }
 
-            if (InstallationServiceClient.IsInstallationRunning())
+            if (IsInstallationRunning())
             {
                 Logger.Info("StartPendingInstallations() is skipped because 'InstallationServiceClient.IsInstallationRunning()' is true");
                 return;
