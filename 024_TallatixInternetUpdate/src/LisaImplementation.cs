@@ -144,10 +144,10 @@ namespace Tallatix.InternetUpdate
 			}
 			else
 			{
-				// Otherwise the date is always stored, or, with
-				// setLastUpdateOnlyWhenUpdatesAvailable, only when updates were found. This
-				// happens even when no check ran, and then count is 0.
-				if (!setLastUpdateOnlyWhenUpdatesAvailable || count > 0)
+				// Otherwise, once a check ran, the date is always stored, or, with
+				// setLastUpdateOnlyWhenUpdatesAvailable, only when updates were found. Without
+				// a check the date stays as it is.
+				if (shouldBeUpdated && (!setLastUpdateOnlyWhenUpdatesAvailable || count > 0))
 				{
 					LxInfoService.General.RegUtil.SetRegString(regKeyToLastCheckDate, todayForReg);
 				}

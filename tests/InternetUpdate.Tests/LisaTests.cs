@@ -62,6 +62,13 @@ namespace InternetUpdate.Tests
             _sample.Write("www/ldc/testbh.ldc.fail", "503 1");
             Assert.Equal(2, Count("/opt/tallatix;TestBH;TestLohn"));
             Assert.Equal(1, _sample.Count("GET /ldc/testbh.ldc 503"));
+
+            // Within the interval no check runs and the last check date stays.
+            string threeDaysAgo = DateTime.Today.AddDays(-3).ToString("yyyyMMdd");
+            RegUtil.SetRegString(LastCheck, threeDaysAgo);
+            int age = 0;
+            Assert.Equal(0, ((ILisa)new LisaImplementation()).GetUpdatePackageCount("/opt/tallatix;TestBH", IntPtr.Zero, LastCheck, 7, false, false, ref age));
+            Assert.Equal(threeDaysAgo, RegUtil.GetRegString(LastCheck));
         }
 
         [Fact]
