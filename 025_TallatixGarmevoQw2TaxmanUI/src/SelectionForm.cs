@@ -768,7 +768,9 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 			}
 			catch (Exception ex) 
 			{
-				HandleException( ex);				
+				HandleException( ex);
+				ShowException(ex);
+				this.DialogResult = DialogResult.None;
 			}			
 		}
 
@@ -911,15 +913,14 @@ namespace Tallatix.Garmevo.Qw2TaxmanUI
 			if (!_ds.Tables["BUCHUNG"].Rows.IsReadOnly)
 			{
 				// _SelectedAccount is empty only if the account box was never changed after
-				// loading; in that case KONTO is left as it is.
-				if (_SelectedAccount.Length > 0)
+				// loading; in that case, or when "<Alle Konten>" is chosen, KONTO is left as it is.
+				if (_SelectedAccount.Length > 0 && _SelectedAccount != "<Alle Konten>")
 				{
 					int iNumRows = _ds.Tables["KONTO"].Rows.Count;
 					for (int i=iNumRows-1; i >= 0; i--)
 					{
 						// Column 1 of KONTO is compared with the chosen account name, and every
-						// other account is deleted. When "<Alle Konten>" was chosen, no row
-						// matches it, so every KONTO row is removed.
+						// other account is deleted.
 						if (!_SelectedAccount.Equals( _ds.Tables["KONTO"].Rows[i][1]))
 						{
 							_ds.Tables["KONTO"].Rows[i].Delete();

@@ -90,6 +90,24 @@ namespace Wizard.Tests
         }
 
         [Fact]
+        public void AllAccountsChosenAgainKeepsEveryAccount()
+        {
+            var dialog = new SelectionDialog();
+            Show(dialog, SampleXml, form =>
+            {
+                var accounts = Find<ComboBox>(form, "cmbAccounts");
+                accounts.SelectedIndex = 1;
+                accounts.SelectedIndex = 0;
+                Tick(Find<GridEX>(form, "gridEX1"), 105);
+                Find<Button>(form, "btnOK").PerformClick();
+            });
+
+            var result = new DataSet();
+            result.ReadXml(new StringReader(dialog.Xml), XmlReadMode.ReadSchema);
+            Assert.Equal(new[] { "Girokonto", "Sparkonto" }, result.Tables["KONTO"].Rows.Cast<DataRow>().Select(r => (string)r["NAME"]));
+        }
+
+        [Fact]
         public void OkWithNothingTickedIsRefusedAndCancelGivesZero()
         {
             bool stayedOpen = false;
