@@ -283,6 +283,8 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
             var result = this.MapToGridDataItem();
 
             this.MandateCollection = new ObservableCollection<GridDataItem>(result);
+            this.HasMandateListSelectedEntries = false;
+            this.SelectAllChecked = false;
         }
         #endregion
     }

@@ -211,6 +211,8 @@ namespace Lannetra.Common.Sepa.DirectDebit.View.PrintWizardViewModel
             // Each row is subscribed to during mapping, so a reload builds new rows and
             // subscriptions; the old rows keep their handlers.
             MandateCollection = new ObservableCollection<GridDataItem>(dataSource);
+            HasMandateListSelectedEntries = false;
+            SelectAllChecked = false;
         }
 
         /// <summary>
