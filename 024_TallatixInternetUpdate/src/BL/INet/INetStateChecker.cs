@@ -249,7 +249,6 @@ namespace Tallatix.InternetUpdate.BL.INet
 				logger.Warn(ex.Message);
 				logger.Warn(ex.StackTrace);
 				Error.ShowErrorMessage(ErrorCode.ErrorInternetThread, "Beim Prüfen auf eine Internetverbindung ist eine Fehler aufgetreten:" + ex.Message, "Thread:" + Thread.CurrentThread.Name + "\n" + ex.StackTrace);
-				throw;
 			}
 		}
 
