@@ -93,12 +93,12 @@ namespace Tallatix.Common.UI.SimpleTabControl
             // change in the settings moves every tab.
             if (indent == IndentType.Right)
             {
-                // #48738: padding muss angepasst werden
+                // padding muss angepasst werden
                 return this._lxUISettingsMgr.GetMeasure(LxMeasure.TabPageRightIndent);
             }
             if (indent == IndentType.Left)
             {
-                // #48738: padding muss angepasst werden
+                // padding muss angepasst werden
                 return this._lxUISettingsMgr.GetMeasure(LxMeasure.TabPageLeftIndent);
             }
             // Any other indent type adds no space.
@@ -121,7 +121,7 @@ namespace Tallatix.Common.UI.SimpleTabControl
                 // so the tab hugs its text; the height is then fixed by the settings and ignores
                 // the image height.
                 sText.Width = TextRenderer.MeasureText(this.GraphicsInfo.Graphics, info.Page.Text, info.Page.Appearance.Header.Font, info.Text.Size, TextFormatFlags.NoPadding).Width;
-                // #48740: Die Standardbreite ist zu groß
+                // Die Standardbreite ist zu groß
                 sText.Height = this._lxUISettingsMgr.GetMeasure(LxMeasure.TabPageLeftRightHeight);
             }
             else
@@ -175,7 +175,7 @@ namespace Tallatix.Common.UI.SimpleTabControl
             // the base computed it.
             startPoint = base.CalcStartPoint(startPoint);
 
-            // #48738: padding muss angepasst werden
+            // padding muss angepasst werden
             if (this.HeaderLocation == TabHeaderLocation.Right)
                 startPoint.X = this._lxUISettingsMgr.GetMeasure(LxMeasure.TabPageRightStartPointX);
             return startPoint;

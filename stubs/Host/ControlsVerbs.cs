@@ -1,4 +1,4 @@
-// Verbs of the controls (issue 5): 009 SimpleTabControl, 014 ViewHeader, 021 selector bar and A-Z register,
+// Verbs of the controls: 009 SimpleTabControl, 014 ViewHeader, 021 selector bar and A-Z register,
 // 022 LxTabControl and navigation panel. Each shows the control in a window of its own, set up through its
 // public or COM interface as the host program does, and prints the events it raises. An optional last
 // argument (seconds) closes the window after that time.

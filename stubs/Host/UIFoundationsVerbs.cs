@@ -1,4 +1,4 @@
-// Verbs of the UI foundations (issue 4): 015 theme settings, 011 HighDPI, 005 exception dialogs,
+// Verbs of the UI foundations: 015 theme settings, 011 HighDPI, 005 exception dialogs,
 // 007 progress dialog, 008 progress indicator. Each calls the part as its callers do.
 using System;
 using System.Drawing;

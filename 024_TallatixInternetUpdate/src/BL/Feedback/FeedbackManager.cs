@@ -47,8 +47,8 @@ namespace Tallatix.InternetUpdate.BL.Feedback
     /// 
     /// Developer notes:
     /// =================
-    /// * Attribute Specified of the xsd data bind object is not set correctly, see
-    ///   our redmine ticket #2254. I.e. if you instantiate a class like FeedbackInfoFeedbackHeader
+    /// * Attribute Specified of the xsd data bind object is not set correctly.
+    ///   I.e. if you instantiate a class like FeedbackInfoFeedbackHeader
     ///   and set some value, you must set *Specified property for the attributes which is associated 
     ///   with the data layer object (if this Attribute != default attribute value). 
     ///   For other attributes no *Specified property exists, Means it is always serialized.
