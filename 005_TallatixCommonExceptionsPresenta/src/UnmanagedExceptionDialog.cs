@@ -42,7 +42,7 @@ namespace Tallatix.Common.Exceptions.Presentation {
                 // This flag is set only when the native call returns without throwing. Whatever
                 // int it returns counts as shown, so only an exception leads to the fallback
                 // below.
-                bool showWith2 = false;
+                bool shownNatively = false;
                 try {
                     // A null or empty email selects the entry point without an email parameter.
                     if (string.IsNullOrEmpty(email)) {
@@ -50,13 +50,13 @@ namespace Tallatix.Common.Exceptions.Presentation {
                     } else {
                         NativeMethods.ShowErrorDialogWithEmailAndOwner(errorIdentifier, message, details, ownerHandle, email);
                     }
-                    showWith2 = true;
+                    shownNatively = true;
                 } catch (System.Exception) {
                     // when the ValsaRen100.dll is not available, this method
                     // will (hopefully?) throw an exception that the DLL cannot be found
                 }
                 // if we were not able to call the native dialog, we display it now without email forwarding
-                if (!showWith2) {
+                if (!shownNatively) {
                     // The fallback is a plain message box with no owner, and it offers no email.
                     System.Windows.Forms.MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fehler: {0}\n{1}\n{2}", errorIdentifier, message, details));
                 }

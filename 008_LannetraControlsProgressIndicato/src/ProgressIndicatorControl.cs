@@ -1375,13 +1375,13 @@ namespace Lannetra.Controls.ProgressIndicator
                 {
                     controlKey.Close();
                 }
-                RegistryKey key2 = regKey.OpenSubKey(Inprocserver32, true);
-                if (key2 != null)
+                RegistryKey inprocServerKey = regKey.OpenSubKey(Inprocserver32, true);
+                if (inprocServerKey != null)
                 {
                     // CodeBase lets COM load the assembly from its file location when it is not in
                     // the global assembly cache.
-                    key2.SetValue(Codebase, Assembly.GetExecutingAssembly().CodeBase);
-                    key2.Close();
+                    inprocServerKey.SetValue(Codebase, Assembly.GetExecutingAssembly().CodeBase);
+                    inprocServerKey.Close();
                 }
                 regKey.Close();
             }
@@ -1401,11 +1401,11 @@ namespace Lannetra.Controls.ProgressIndicator
             {
                 // Passing false means a missing subkey does not throw.
                 regKey.DeleteSubKey(Control, false);
-                RegistryKey key2 = regKey.OpenSubKey(Inprocserver32, true);
-                if (key2 != null)
+                RegistryKey inprocServerKey = regKey.OpenSubKey(Inprocserver32, true);
+                if (inprocServerKey != null)
                 {
-                    key2.DeleteValue(Codebase, false);
-                    key2.Close();
+                    inprocServerKey.DeleteValue(Codebase, false);
+                    inprocServerKey.Close();
                 }
             }
         }

@@ -830,8 +830,8 @@ namespace Tallatix.Common.UI.ViewHeader
             {
                 foreach (ToolStripMenuItem item in ctrl.DropDownItems)
                 {
-                    string id1 = id.ToString(CultureInfo.InvariantCulture);
-                    if (item != null && item.Name == id1)
+                    string idText = id.ToString(CultureInfo.InvariantCulture);
+                    if (item != null && item.Name == idText)
                     {
                         item.Tag = closed;
                         item.Invalidate();

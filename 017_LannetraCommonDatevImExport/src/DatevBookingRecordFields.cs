@@ -45,7 +45,7 @@ namespace Lannetra.Common.Datev.ImExport
 		Stueck = 87,
 		Gewicht = 88,
 		Zahlweise = 89,
-		Forderungsgru = 90,
+		Forderungsart = 90,
 		Veranlagungsjahr = 91,
 		ZugeordneteFaelligkeit = 92
 	}

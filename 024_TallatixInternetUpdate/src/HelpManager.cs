@@ -20,11 +20,11 @@ namespace Tallatix.InternetUpdate
         {
             logger.Info("help clicked");
             logger.Info("Help page: " + HelpPage);
-            string z_str = "";
+            string helpDirectory = "";
             try
             {
-                z_str = System.Windows.Forms.Application.StartupPath;
-                logger.Info("Help Directory: " + z_str);
+                helpDirectory = System.Windows.Forms.Application.StartupPath;
+                logger.Info("Help Directory: " + helpDirectory);
             }
             catch (System.Security.SecurityException ex)
             {
@@ -36,7 +36,7 @@ namespace Tallatix.InternetUpdate
                 return;
             }
 
-            string HelpFile = Path.Combine(z_str, ResourcesEx.HelpFile);
+            string HelpFile = Path.Combine(helpDirectory, ResourcesEx.HelpFile);
 
             logger.Info("Help.ShowHelp: " + HelpFile + ":Help Page: " + HelpPage);
             // Checked first because Help.ShowHelp gives no clear error for a missing file.

@@ -176,15 +176,15 @@ namespace Tallatix.WizardFramework
         /// </summary>
         /// <returns></returns> 
         private static ColorMatrix CreateColorMatrix() {
-            // The grayscale matrix for disabled images. vG sets the strength: vG = 1 gives value =
+            // The grayscale matrix for disabled images. grayStrength sets the strength: grayStrength = 1 gives value =
             // 1/3 and valueLeft = 1 - 2/3 = 1/3, so each of R, G and B becomes the average of the
-            // three. vG = 0 gives valueLeft = 1 and value = 0, the identity. Each colour row sums
+            // three. grayStrength = 0 gives valueLeft = 1 and value = 0, the identity. Each colour row sums
             // to valueLeft + 2 * value = 1, so overall brightness is kept.
             float value = 1.0f / 3.0F;
-            float vG = 1.0f;
-            value = value * vG;
-            float valueLeft = 1 - 2.0f / 3.0f * vG;
-            float valueCenter = vG;
+            float grayStrength = 1.0f;
+            value = value * grayStrength;
+            float valueLeft = 1 - 2.0f / 3.0f * grayStrength;
+            float valueCenter = grayStrength;
 
             ColorMatrix colorMatrix = new ColorMatrix(
                 new float[][]

@@ -366,7 +366,7 @@ namespace Lannetra.Common.Datev.ImExport.Processing
             if (VersionNumber >= (int) DatevVersionFormat.DatevVersionFormat2)
             {
                 newBooking.Zahlweise = SafeConvertToInt32<DatevBookingRecordFields>(words, (int) DatevBookingRecordFields.Zahlweise, 0);
-                newBooking.Forderungsart = SafeConvertToString<DatevBookingRecordFields>(words, (int) DatevBookingRecordFields.Forderungsgru, string.Empty);
+                newBooking.Forderungsart = SafeConvertToString<DatevBookingRecordFields>(words, (int) DatevBookingRecordFields.Forderungsart, string.Empty);
                 newBooking.Veranlagungsjahr = SafeConvertToInt32<DatevBookingRecordFields>(words,
                     (int) DatevBookingRecordFields.Veranlagungsjahr, 0);
 

@@ -448,20 +448,20 @@ namespace Lannetra.ServiceModel.Runtime {
             var type = endpointInfo.Properties.Where( a => a.Key == "ClientEndpointFactory" ).Select( t => (string) t.Value ).Single();
             // With throwOnError false, an unresolvable name yields null instead of an exception.
             // Types outside the calling assembly and mscorlib need an assembly-qualified name.
-            var t1 = Type.GetType( type, false );
-            if ( t1 == null )
+            var factoryType = Type.GetType( type, false );
+            if ( factoryType == null )
             {
                 throw new InvalidOperationException( string.Format( CultureInfo.InvariantCulture, "Fail to resolve type of type name {0}.", type ) );
             }
 
-            if ( !typeof( Lannetra.ServiceModel.ClientFactories.IFactory ).IsAssignableFrom( t1 ) )
+            if ( !typeof( Lannetra.ServiceModel.ClientFactories.IFactory ).IsAssignableFrom( factoryType ) )
             {
                 throw new InvalidOperationException( string.Format( CultureInfo.InvariantCulture, "Fail to create instance of type {0}. The the client factory has no interface of type IClientEndpointFactory.", type ) );
             }
 
             // Requires a public parameterless constructor. A new factory instance is created for
             // every endpoint on every call.
-            var cef = Activator.CreateInstance( t1 ) as Lannetra.ServiceModel.ClientFactories.IFactory;
+            var cef = Activator.CreateInstance( factoryType ) as Lannetra.ServiceModel.ClientFactories.IFactory;
             if ( cef == null )
             {
                 throw new InvalidOperationException( string.Format( CultureInfo.InvariantCulture, "Fail to create instance of type {0}. The the client factory has no interface of type IClientEndpointFactory.", type ) );

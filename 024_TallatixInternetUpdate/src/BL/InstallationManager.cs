@@ -263,9 +263,9 @@ namespace Tallatix.InternetUpdate.BL
         public bool QueueInstallationIfProcessIsRunnning(IDownloadItem item)
         {
             var waitForProcess = item.WaitForExit;
-            var processList1 = GetProcesses(waitForProcess);
+            var processList = GetProcesses(waitForProcess);
 
-            if (!processList1.Any())
+            if (!processList.Any())
             {
                 return false; //no process running for this item, normal installation will run
             }
@@ -273,7 +273,7 @@ namespace Tallatix.InternetUpdate.BL
             var startInstallationAfterProcessesTerminatedThread = new Thread(
                 () =>
                 {
-                    StartInstallationAfterProcessesTerminatedThreadProc(item, processList1);
+                    StartInstallationAfterProcessesTerminatedThreadProc(item, processList);
                 })
                                                                       {
                                                                           Name = "StartInstallationAfterProcessesTerminatedThread",
@@ -283,12 +283,12 @@ namespace Tallatix.InternetUpdate.BL
             return true;
         }
 
-        private void StartInstallationAfterProcessesTerminatedThreadProc(IDownloadItem item, IList<Process> processList1)
+        private void StartInstallationAfterProcessesTerminatedThreadProc(IDownloadItem item, IList<Process> processList)
         {
             try
             {
                 var waitForExit = ConfigManager.Instance.WaitForExitSeconds;
-                var waitHandles = GetWaitHandlesForProcess(processList1);
+                var waitHandles = GetWaitHandlesForProcess(processList);
                 // WaitAll fails with more than 64 handles or on an STA thread; this runs on its
                 // own background thread and is caught below. An empty handle list, left when
                 // creating every handle failed, also throws here.

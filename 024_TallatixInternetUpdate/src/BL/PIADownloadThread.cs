@@ -139,8 +139,8 @@ namespace Tallatix.InternetUpdate.BL
                     {
                         try
                         {
-                            DownloadModifiedEventArgs _progressArgs2 = new DownloadModifiedEventArgs(item, 0);
-                            _downloadManager.OnDownloadModified(_progressArgs2);
+                            DownloadModifiedEventArgs resetArgs = new DownloadModifiedEventArgs(item, 0);
+                            _downloadManager.OnDownloadModified(resetArgs);
                             File.Delete(tempFileName);
                         }
                         catch (Exception)

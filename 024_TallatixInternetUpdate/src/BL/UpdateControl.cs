@@ -639,7 +639,7 @@ namespace Tallatix.InternetUpdate.BL
                         BeginInvoke(new Action(_UpdatesAvailable));
                     }
                 }
-                catch (Exception e1)
+                catch (Exception)
                 {
                     // Swallow
                 }
@@ -2544,30 +2544,30 @@ namespace Tallatix.InternetUpdate.BL
                 _menuItemActionSeparator.Visible = logging;
             }
 
-            string lmsg1;
-            string lmsg2;
+            string updateMessage;
+            string updateMessage2;
 
             if (this._activePage == UpdatePage.Report)
             {
-                lmsg1 = "Folgende Aktualisierungen wurden installiert:";
-                lmsg2 = string.Empty;
+                updateMessage = "Folgende Aktualisierungen wurden installiert:";
+                updateMessage2 = string.Empty;
         }
             else
             {
                 if (ConfigManager.Instance.BrandLess)
                 {
-                    lmsg1 = "Für Ihre Produkte stehen Aktualisierungen zur Verfügung.";
+                    updateMessage = "Für Ihre Produkte stehen Aktualisierungen zur Verfügung.";
                 }
                 else
                 {
-                    lmsg1 = "Für Ihre " + ResourcesEx.CompanyName + " Produkte stehen Aktualisierungen zur Verfügung.";
+                    updateMessage = "Für Ihre " + ResourcesEx.CompanyName + " Produkte stehen Aktualisierungen zur Verfügung.";
                 }
 
-                lmsg2 = @"&Bitte wählen Sie die zu installierenden Pakete aus der Liste aus.";
+                updateMessage2 = @"&Bitte wählen Sie die zu installierenden Pakete aus der Liste aus.";
             }
 
-            _labelUpdateMessage.Text = lmsg1;
-            _labelUpdateMessage2.Text = lmsg2;
+            _labelUpdateMessage.Text = updateMessage;
+            _labelUpdateMessage2.Text = updateMessage2;
         }
 
         /// <summary>

@@ -415,8 +415,8 @@ namespace Tallatix.InternetUpdate.BL.Marketing
                                     continue;
                                 }
 
-                                string isRead2 = GetItemValue(item, guid, "read");
-                                if (isRead2 == "1")
+                                string readValue = GetItemValue(item, guid, "read");
+                                if (readValue == "1")
                                 {
                                     isRead = 1;
                                 }
