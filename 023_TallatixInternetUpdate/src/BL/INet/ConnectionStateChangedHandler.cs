@@ -1,7 +1,7 @@
 namespace Tallatix.InternetUpdate.BL.INet
 {
 	/// <summary>
-	/// Delegate
+	/// A delegate type for hooking up change notifications.
 	/// </summary>
 	public delegate void ConnectionStateChangedHandler(object sender, ConnectionStateChangedEventArgs e);
 }

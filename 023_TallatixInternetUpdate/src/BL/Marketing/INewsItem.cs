@@ -9,6 +9,9 @@ namespace Tallatix.InternetUpdate.BL.Marketing
 	{
 		string Product { get;set;}
 		string Link { get;set;}
+		/// <summary>
+		/// Nullable, since an entry may carry no date. Check HasValue before sorting or formatting.
+		/// </summary>
 		DateTime? Date { get;set;}
 		string Description { get;set;}
 		bool IsRead { get;set;}

@@ -1,9 +1,0 @@
-using Tallatix.InternetUpdate.BL.INet;
-
-namespace Tallatix.InternetUpdate.BL.INet
-{
-	/// <summary>
-	/// A delegate type for hooking up change notifications.
-	/// </summary>
-	public delegate void ConnectionStateChangedHandler(object sender, ConnectionStateChangedEventArgs e);
-}
