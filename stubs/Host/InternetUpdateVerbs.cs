@@ -104,8 +104,7 @@ namespace Host
         /// <summary>LisaOnline [statusUrl]: ILisaUpdates.IsOnline and UpdateModeLisa, the proxy configuration.</summary>
         public static int LisaOnline(string[] args)
         {
-            var lisa = CreateLisa();
-            ILisaUpdates updates = lisa;
+            ILisaUpdates updates = CreateLisa();
             string url = args.Length > 0 ? args[0] : LxInfoService.General.RegUtil.GetRegString(@"HKLM\Software\Tallatix\Gemeinsame Dateien\Update Manager\StatusURLLegacy");
             Console.WriteLine("IsOnline({0}): {1}", url, updates.IsOnline(url, 0, false));
             Console.WriteLine("UpdateModeLisa: " + updates.UpdateModeLisa);

@@ -67,7 +67,7 @@ namespace InternetUpdate.Tests
             string threeDaysAgo = DateTime.Today.AddDays(-3).ToString("yyyyMMdd");
             RegUtil.SetRegString(LastCheck, threeDaysAgo);
             int age = 0;
-            Assert.Equal(0, ((ILisa)new LisaImplementation()).GetUpdatePackageCount("/opt/tallatix;TestBH", IntPtr.Zero, LastCheck, 7, false, false, ref age));
+            Assert.Equal(0, new LisaImplementation().GetUpdatePackageCount("/opt/tallatix;TestBH", IntPtr.Zero, LastCheck, 7, false, false, ref age));
             Assert.Equal(threeDaysAgo, RegUtil.GetRegString(LastCheck));
         }
 

@@ -62,7 +62,7 @@ namespace SepaWizard.Tests
                 Assert.Equal(11, manager.BankItemTotalCount);
                 // Ordered by owner (company, employee, customer, supplier), then account holder.
                 Assert.Equal(new[] { "Holzbau Krüger KG", "Van der Berg BV", "Metallbau Nord", "Papier Schulz OHG" }, Holders(manager.BankListIbanBicExistingData));
-                Assert.Equal(new[] { "Musterfirma GmbH", "Eva Wolf", "Anna Meier", "Bäckerei Sonnenschein" }, Holders(manager.BankListIbanBicClearResults));
+                Assert.Equal(new[] { Company, "Eva Wolf", "Anna Meier", "Bäckerei Sonnenschein" }, Holders(manager.BankListIbanBicClearResults));
                 Assert.Equal(new[] { "Metallbau Nord", "Papier Schulz OHG" }, Holders(manager.BankListIbanBicCorrectedResult));
                 Assert.Equal(new[] { "Jens Krüger", "Peter Schmidt", "Druckerei Lange" }, Holders(manager.BankListIbanBicUnclearResults));
 
@@ -121,11 +121,11 @@ namespace SepaWizard.Tests
 
                 Assert.True(manager.WereDataTransferred);
                 Assert.Equal(new[] { false, true }, events);
-                Assert.Equal(new[] { "Musterfirma GmbH" }, Holders(manager.BankListGeneratedAndSavedData));
+                Assert.Equal(new[] { Company }, Holders(manager.BankListGeneratedAndSavedData));
                 Assert.Equal(new[] { "Papier Schulz OHG" }, Holders(manager.BankListCorrectedAndSavedData));
                 var stored = XDocument.Load(Path.Combine(DataFolder, "SepaData.xml")).Descendants("BankItem")
                     .ToDictionary(item => (string)item.Element("Accountholder"), item => (string)item.Element("Iban"));
-                Assert.Equal("DE89370400440532013000", stored["Musterfirma GmbH"]);
+                Assert.Equal("DE89370400440532013000", stored[Company]);
                 Assert.Equal("DE69200411330000004711", stored["Papier Schulz OHG"]);
                 Assert.Null(stored["Eva Wolf"]);
             }
@@ -145,7 +145,7 @@ namespace SepaWizard.Tests
                     {
                         SepaGenerationWizardForm.ConditionsRead = false;
                         Assert.True(form.Select(1));
-                        Assert.Equal(new[] { "Musterfirma GmbH", "Beispiel AG" }, form.SepaCompanyInfoList.Select(info => info.Name));
+                        Assert.Equal(new[] { Company, "Beispiel AG" }, form.SepaCompanyInfoList.Select(info => info.Name));
                         Assert.Equal(4, form.SepaCompanyInfoList[1].SepaRecords);
                         Assert.Equal(6, form.SepaCompanyInfoList[1].TotalRecords);
 
