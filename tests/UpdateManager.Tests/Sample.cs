@@ -64,7 +64,7 @@ namespace UpdateManager.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             foreach (var left in new[] { file, file + ".new", file + ".tmp" })
                 File.Delete(left);
-            string xml = File.ReadAllText(Path.Combine(Root, "027_TallatixInternetUpdate/sample/updatemanager-config.xml"));
+            string xml = File.ReadAllText(Path.Combine(Root, "LxUpdateManager/sample/updatemanager-config.xml"));
             xml = xml.Replace("<UpdateMode>AutomaticInstall</UpdateMode>", "<UpdateMode>" + updateMode + "</UpdateMode>")
                      .Replace("<ConnectIntervall>5000</ConnectIntervall>", "<ConnectIntervall>" + connectIntervall + "</ConnectIntervall>");
             File.WriteAllText(file, xml);
