@@ -654,12 +654,12 @@ namespace Tallatix.InternetUpdate.BL.Marketing
                     XmlNode urlNode = feedOption.SelectSingleNode("Url");
                     if (urlNode == null)
                     {
-                        string message2 = "In der Datei " + feedInfoFullName + " fehlt der Knoten 'Url'";
-                        logger.Error(message2);
+                        string missingUrlMessage = "In der Datei " + feedInfoFullName + " fehlt der Knoten 'Url'";
+                        logger.Error(missingUrlMessage);
                         // A missing Url or Destination throws out of the loop, so it abandons the
                         // rest of this .feed file, not just this entry. The outer catch only logs
                         // it.
-                        throw new Exception(message2);
+                        throw new Exception(missingUrlMessage);
                     }
                     string url = urlNode.InnerText;
                     #endregion
@@ -668,9 +668,9 @@ namespace Tallatix.InternetUpdate.BL.Marketing
                     XmlElement destElement = (XmlElement)feedOption.SelectSingleNode("RegistryDestination|Destination");
                     if (destElement == null)
                     {
-                        string message3 = "In der Datei " + feedInfoFullName + " fehlt der Knoten 'RegistryDestination' bzw. 'Destination'";
-                        logger.Error(message3);
-                        throw new Exception(message3);
+                        string missingDestinationMessage = "In der Datei " + feedInfoFullName + " fehlt der Knoten 'RegistryDestination' bzw. 'Destination'";
+                        logger.Error(missingDestinationMessage);
+                        throw new Exception(missingDestinationMessage);
                     }
                     #endregion
 
@@ -681,8 +681,8 @@ namespace Tallatix.InternetUpdate.BL.Marketing
 
                         if (string.IsNullOrEmpty(destinationDirectory))
                         {
-                            string message4 = string.Format("Feeddatei '{1}', Destination-Knoten '{2}', Das Verzeichnis '{0}' existiert nicht.", destinationDirectory, feedInfoFullName, destElement.OuterXml);
-                            logger.Warn(message4);
+                            string missingDirectoryMessage = string.Format("Feeddatei '{1}', Destination-Knoten '{2}', Das Verzeichnis '{0}' existiert nicht.", destinationDirectory, feedInfoFullName, destElement.OuterXml);
+                            logger.Warn(missingDirectoryMessage);
                             continue;
                         }
 
@@ -698,8 +698,8 @@ namespace Tallatix.InternetUpdate.BL.Marketing
                             catch (Exception exception)
                             {
 
-                                string message4 = string.Format("Feeddatei '{1}', Destination-Knoten '{2}', Das Verzeichnis '{0}' konnte nicht erstellt werden: {3}", destinationDirectory, feedInfoFullName, destElement.OuterXml, exception.Message);
-                                logger.Error(message4);
+                                string createDirectoryFailedMessage = string.Format("Feeddatei '{1}', Destination-Knoten '{2}', Das Verzeichnis '{0}' konnte nicht erstellt werden: {3}", destinationDirectory, feedInfoFullName, destElement.OuterXml, exception.Message);
+                                logger.Error(createDirectoryFailedMessage);
                                 continue;
                             }
                         }
@@ -960,8 +960,8 @@ namespace Tallatix.InternetUpdate.BL.Marketing
                             logger.Warn("Attribut 'src' wurde nicht gefunden (bei link/file:'" + linkPath + "')");
                         }
                     }
-                    string infomsg2 = string.Format("Start: Lade Link herunter: {0} nach {1}", linkPath, mappedFileName);
-                    logger.Info(infomsg2);
+                    string downloadStartMessage = string.Format("Start: Lade Link herunter: {0} nach {1}", linkPath, mappedFileName);
+                    logger.Info(downloadStartMessage);
                     // The page itself is downloaded after the files it references.
                     DownloadMessage(linkPath, mappedFileName, manualMode);
                 }
