@@ -163,6 +163,10 @@ namespace Datev.Tests
             var outside = Write("\"EXTF\";300;21;\"Buchungsstapel\";2;;;;;;1001;1;20240101;4;20240101;20240331;;;;;;",
                 "50,50;H;;;;;1000;4930;;3112" + new string(';', 83));
             Assert.ThrowsAny<ArgumentException>(() => ReadAll(outside, i => i.GetBooking()));
+            // A Stück count past the integer range is refused on import, not read as 0.
+            var tooMany = Write("\"EXTF\";300;21;\"Buchungsstapel\";2;;;;;;1001;1;20240101;4;20240101;20241231;;;;;;",
+                "50,50;H;;;;;1000;4930;;3112" + new string(';', 78) + "99999999999" + new string(';', 5));
+            Assert.Contains("Stueck", Assert.ThrowsAny<Exception>(() => ReadAll(tooMany, i => i.GetBooking())).Message);
         }
 
         [Fact]

@@ -522,8 +522,11 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                 }
                 convertedValue = convertAction(stringValueToConvert);
             }
-            catch (OverflowException)
+            catch (OverflowException ex)
             {
+                // A number outside the target range is refused like text that is not a number.
+                string temp = string.Format("The {0} value '{1}' is out of range.", enumromName, values[field]);
+                throw new Exception(temp, ex);
             }
             catch (FormatException ex)
             {
@@ -533,10 +536,7 @@ namespace Lannetra.Common.Datev.ImExport.Processing
                     values[field]);
                 throw new Exception(temp, ex);
             }
-            // Reached after a successful conversion or after an overflow. A number outside the
-            // target range gives default(TReturn), which is 0 for numbers, not the caller's
-            // default. isValueNullOrEmpty is false in that case, so a mandatory-field action does
-            // not run.
+            // Reached after a successful conversion only.
             isValueNullOrEmpty = false;
             return convertedValue;
         }
