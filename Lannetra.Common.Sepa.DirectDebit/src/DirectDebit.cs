@@ -385,17 +385,25 @@ namespace Lannetra.Common.Sepa.DirectDebit
                 }
 
                 //export when there are items found
+                Win32Exception openError = null;
                 if (b2bTemplates.Count > 0)
                 {
                     string outputDocument = Lannetra.Common.Sepa.DirectDebit.Model.ExportPrint.Exporter.ExportToWordLetterSingleTemplate(b2bTemplates[0], DocumentTemplate.B2BExternal, outputPath, applicationShortName);
                     if (!String.IsNullOrEmpty(outputDocument))
                     {
                         // Opening the document by shell association throws a Win32Exception when
-                        // no program is registered for it.
-                        if (Type.GetType("Mono.Runtime") != null)
-                            DesktopOpener.Open(outputDocument);
-                        else
-                            Process.Start(outputDocument);
+                        // no program is registered for it; it is raised once the Core letter is written too.
+                        try
+                        {
+                            if (Type.GetType("Mono.Runtime") != null)
+                                DesktopOpener.Open(outputDocument);
+                            else
+                                Process.Start(outputDocument);
+                        }
+                        catch (Win32Exception ex)
+                        {
+                            openError = ex;
+                        }
                     }
                 }
 
@@ -410,6 +418,9 @@ namespace Lannetra.Common.Sepa.DirectDebit
                             Process.Start(outputDocument);
                     }
                 }
+
+                if (openError != null)
+                    throw openError;
             }
             catch (Win32Exception ex)
             {

@@ -335,6 +335,22 @@ namespace SepaViews.Tests
                 Assert.All(opened, path => Assert.Equal(folder, Path.GetDirectoryName(path)));
                 Assert.Contains("K2002-1", DocumentText(opened.Single(path => path.Contains("SEPA-EinzugsermaechtigungB2B_"))));
                 Assert.Contains("K2000-1", DocumentText(opened.Single(path => path.Contains("SEPA-EinzugsermaechtigungBasis_"))));
+
+                // With no program to open them, both letters are still written and the folder is named.
+                var unopened = Directory.CreateDirectory(Path.Combine(Root, "Letters" + Guid.NewGuid().ToString("N"))).FullName;
+                var path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", unopened);
+                try
+                {
+                    Drive(() => directDebit.PrintToOpenXml(mandates, businessLogic.DataAccess.LoadContactData(), unopened + Path.DirectorySeparatorChar, Context, App),
+                        () => Application.OpenForms.OfType<MessageBoxFileInfo>().Single().Close());
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+
+                Assert.Equal(2, Directory.GetFiles(unopened, "*.docx").Length);
             });
         }
 
