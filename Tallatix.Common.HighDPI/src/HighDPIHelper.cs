@@ -138,16 +138,8 @@ namespace Tallatix.Common.HighDPI {
 	    {
             if (control != null)
             {
-                // Control.Scale already scales the child controls, and each child is then scaled
-                // again by the recursion, so nested controls receive the factor more than once.
+                // Control.Scale scales the child controls too, so each receives the factor once.
                 control.Scale(autoScaleFactor);
-                if (control.HasChildren)
-                {
-                    foreach (Control child in control.Controls)
-                    {
-                        SetScaleToControls(child, autoScaleFactor);
-                    }
-                }
             }
 	    }
 		

@@ -52,6 +52,16 @@ namespace UIFoundations.Tests
                 Assert.Equal(dpi.ScaleX(120), button.Width);
                 Assert.Equal(System.Windows.Forms.AutoScaleMode.Dpi, form.AutoScaleMode);
             }
+
+            // A control nested in a panel gets the factor once, as the panel does.
+            using (var panel = new System.Windows.Forms.Panel { Bounds = new Rectangle(0, 0, 200, 100) })
+            {
+                var button = new System.Windows.Forms.Button { Bounds = new Rectangle(10, 10, 40, 20) };
+                panel.Controls.Add(button);
+                dpi.SetScaleToControls(panel, new SizeF(2, 2));
+                Assert.Equal(new Size(400, 200), panel.Size);
+                Assert.Equal(new Rectangle(20, 20, 80, 40), button.Bounds);
+            }
         }
     }
 }
