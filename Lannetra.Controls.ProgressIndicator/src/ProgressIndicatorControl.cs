@@ -622,6 +622,11 @@ namespace Lannetra.Controls.ProgressIndicator
             {
                 _closeType = CloseType.Killed;
                 ProgressState = ProgressState.Cancel;
+                // The user's close then goes the cancel button's way once this event is over.
+                if (!_internalFormClose)
+                {
+                    BeginInvoke((MethodInvoker) (() => CloseInternal(true)));
+                }
             }
             
             if (_internalFormClose)
@@ -630,7 +635,7 @@ namespace Lannetra.Controls.ProgressIndicator
             }
 
             // A close that CloseForm did not start, such as the title bar button or Alt+F4, is
-            // refused. The form only goes away through CloseForm.
+            // refused here. The form only goes away through CloseForm.
             args.Cancel = true;
         }
 

@@ -84,6 +84,38 @@ namespace UIFoundations.Tests
                 Assert.Equal("70 %", percent);
                 Assert.False(cancelled);
             }
+
+            // With a cancel button the popup has a close box; the user's close cancels like the button.
+            using (var host = new Form())
+            using (var indicator = new ProgressIndicatorControl())
+            {
+                bool cancelled = false;
+                int ticks = 0;
+                host.Show();
+                indicator.OperationCanceled += (s, e) => cancelled = true;
+                indicator.CancelButtonVisible = true;
+                indicator.TotalNumberOfOperations = 10;
+                indicator.ShowDialog(host.Handle);
+                indicator.ProcessedNumberOfOperations = 3;
+                using (Ui.Every(250, timer =>
+                {
+                    Form popup = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Contains(indicator));
+                    if (popup != null && ticks++ == 0)
+                    {
+                        popup.Close();
+                    }
+                    else if (popup != null && ticks > 12)
+                    {
+                        // still open: the test ends the modal loop itself
+                        timer.Stop();
+                        popup.Dispose();
+                    }
+                }))
+                {
+                    Assert.True(Ui.WaitUntil(() => cancelled && !Application.OpenForms.Cast<Form>().Any(f => f.Contains(indicator))));
+                    Assert.Equal(ProgressState.Cancel, indicator.ProgressState);
+                }
+            }
         }
 
         [Fact]
