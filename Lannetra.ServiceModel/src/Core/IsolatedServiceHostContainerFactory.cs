@@ -105,13 +105,18 @@ namespace Lannetra.ServiceModel.Core
             }
             catch (ServiceActivationException exception)
             {
-                // Only ServiceActivationException unloads the domain here; any other exception
-                // leaves it loaded and passes on unchanged.
+                // A ServiceActivationException unloads the domain and is wrapped; any other
+                // exception unloads it too and passes on unchanged.
                 AppDomain.Unload(appDomain);
 
                 throw new ServiceActivationException(
                     String.Format(CultureInfo.InvariantCulture, "Fail to create service from assembly '{0}' and the configuration '{1}'", applicationDescription.ServiceAssemblyFileName, setup.ConfigurationFile), 
                     exception);
+            }
+            catch (Exception)
+            {
+                AppDomain.Unload(appDomain);
+                throw;
             }
 
             return serviceContainer;
